@@ -1,7 +1,6 @@
 namespace CinemaDirector
 {
     using DG.Tweening;
-    using SolvoVik.Threads;
     using UnityEngine;
     using UnityEngine.UI;
 

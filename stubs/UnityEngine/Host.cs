@@ -190,10 +190,11 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyNow(c);
-                go.destroyed = true;
-                go.transform.parent?.children.Remove(go.transform);
+                Transform t = go.transform;
+                foreach (Transform child in t.children.ToArray()) DestroyNow(child.gameObject);
+                foreach (Component c in go.components.Skip(1).ToArray()) DestroyNow(c);
+                t.destroyed = go.destroyed = true;
+                t.parent?.children.Remove(t);
                 Objects.Remove(go);
             }
             else if (obj is Component c)
