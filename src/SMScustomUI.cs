@@ -1,4 +1,5 @@
 using PELTARO;
+using UnityEngine;
 using System;
 using System.Collections.Generic;
 

@@ -354,7 +354,7 @@ namespace PELTARO
 		/// </summary>
 		/// <param name="sdk">Sdk.</param>
 		/// <param name="tokens">Tokens.</param>
-		public void SignIn(LoginSDKEnum sdk, Hashtable tokens)
+		public void SignIn(LoginSDKEnum sdk, Hashtable tokens = null)
 		{			
 			StartCoroutine(_SignIn(GetSDKInfo(sdk), tokens));
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 
 namespace PELTARO
 {
