@@ -1,0 +1,130 @@
+// Stand-in for the purchase-record server, on 127.0.0.1 only: keeps each user's deals in memory
+// (transaction id, sku, kind, purchase and expiry times, processed flag), records the deals a client
+// sends (a transaction already recorded is kept as it is), lists them as unprocessed/processed, marks
+// them processed, lists the subscriptions, writes the details as text and moves a user's deals to a
+// new client id. Every request is a POST of JSON with "userid"; every answer carries "result", "OK"
+// on success.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Services
+{
+    public class PurchaseServer : IDisposable
+    {
+        class Deal
+        {
+            public string TransactionID, PayItem, type;
+            public long purchaseTime, expirationTime;
+            public bool processed;
+        }
+
+        readonly Dictionary<string, List<Deal>> users = new Dictionary<string, List<Deal>>();
+        readonly HttpListener listener = new HttpListener();
+
+        /// <summary>The address to point the settings at.</summary>
+        public readonly string Url;
+
+        /// <summary>Listens on this port of 127.0.0.1 (0: any free one).</summary>
+        public PurchaseServer(int port)
+        {
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            Url = "http://127.0.0.1:" + port;
+            listener.Prefixes.Add(Url + "/");
+            listener.Start();
+            Task.Run(Serve);
+        }
+
+        async Task Serve()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try { context = await listener.GetContextAsync(); }
+                catch (Exception) { return; }
+                string answer;
+                try
+                {
+                    JObject request = JObject.Parse(new StreamReader(context.Request.InputStream).ReadToEnd());
+                    lock (users) answer = Answer(context.Request.Url.AbsolutePath.Trim('/'), request).ToString(Formatting.None);
+                }
+                catch (Exception e) { answer = new JObject { { "result", "bad request: " + e.Message } }.ToString(Formatting.None); }
+                byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        List<Deal> Deals(string user)
+        {
+            if (!users.TryGetValue(user, out List<Deal> deals)) users[user] = deals = new List<Deal>();
+            return deals;
+        }
+
+        JObject Answer(string action, JObject request)
+        {
+            string user = (string)request["userid"];
+            if (string.IsNullOrEmpty(user)) return new JObject { { "result", "no userid" } };
+            List<Deal> deals = Deals(user);
+            JObject answer = new JObject { { "result", "OK" } };
+            switch (action)
+            {
+                case "record":
+                    foreach (Deal deal in request["deals"].ToObject<List<Deal>>())
+                        if (!users.Values.Any(list => list.Any(d => d.TransactionID == deal.TransactionID))) deals.Add(deal);
+                    break;
+                case "list":
+                    answer["unprocessed"] = Pairs(deals.Where(d => !d.processed));
+                    answer["processed"] = Pairs(deals.Where(d => d.processed));
+                    break;
+                case "processed":
+                    List<string> ids = request["transactions"].ToObject<List<string>>();
+                    string unknown = ids.FirstOrDefault(id => !deals.Any(d => d.TransactionID == id));
+                    if (unknown != null) return new JObject { { "result", "unknown transaction: " + unknown } };
+                    foreach (Deal deal in deals.Where(d => ids.Contains(d.TransactionID))) deal.processed = true;
+                    break;
+                case "subscriptions":
+                    answer["subscriptions"] = new JArray(deals.Where(d => d.type == "Subscription").Select(d => new JObject {
+                        { "PayItem", d.PayItem }, { "TransactionID", d.TransactionID }, { "processed", d.processed },
+                        { "subOriginalPurchaseDate", deals.Where(o => o.PayItem == d.PayItem).Min(o => o.purchaseTime) },
+                        { "subPurchaseDate", d.purchaseTime }, { "subExpirationDate", d.expirationTime } }));
+                    break;
+                case "details":
+                    answer["details"] = string.Join("\n", deals.Select(d => string.Format("{0} {1} {2} {3:u} {4}", d.TransactionID, d.PayItem, d.type,
+                        DateTimeOffset.FromUnixTimeMilliseconds(d.purchaseTime), d.processed ? "processed" : "unprocessed")));
+                    break;
+                case "clientid":
+                    string to = (string)request["clientid"];
+                    if (string.IsNullOrEmpty(to)) return new JObject { { "result", "no clientid" } };
+                    users.Remove(user);
+                    Deals(to).AddRange(deals);
+                    answer["moved"] = deals.Count;
+                    break;
+                default:
+                    return new JObject { { "result", "unknown request: " + action } };
+            }
+            return answer;
+        }
+
+        static JArray Pairs(IEnumerable<Deal> deals)
+        {
+            return new JArray(deals.Select(d => new JObject { { "TransactionID", d.TransactionID }, { "PayItem", d.PayItem } }));
+        }
+
+        public void Dispose() { listener.Close(); }
+    }
+}
