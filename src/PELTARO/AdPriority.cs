@@ -210,7 +210,7 @@ namespace PELTARO
 
 		public bool ResetOrder(string jsonStr)
 		{
-			return true;
+			return this.ResetOrder(Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, List<Dictionary<string, int>>>>(jsonStr));
 		}
 
 		/// <summary>
@@ -344,18 +344,21 @@ namespace PELTARO
 				text += m_VideoProvider.ToString();
 				text += " | ";
 			}
+			Debug.Log(text);
 			text = string.Empty;
 			foreach (M_InterstitialProvider m_InterstitialProvider in this.ActiveInsterstitialProvider)
 			{
 				text += m_InterstitialProvider.ToString();
 				text += " | ";
 			}
+			Debug.Log(text);
 			text = string.Empty;
 			foreach (M_WallProvider m_WallProvider in this.ActiveWallProvider)
 			{
 				text += m_WallProvider.ToString();
 				text += " | ";
 			}
+			Debug.Log(text);
 		}
 	}
 }
