@@ -85,11 +85,17 @@ namespace PELTARO
             string msg = JsonConvert.SerializeObject(ht);
             ClientAPI.HttpPost(this, "signin", msg, (int code, Dictionary<string, string> info, Hashtable ret) =>
             {
-                Hashtable respHt = ret;
-                // The callback argument is never called and the code is not checked; if the
-                // request fails, ret is null and this line throws.
-                string sessionKey = respHt["sessionKey"] as string;
-                Debug.Log("session key:" + sessionKey);
+                if (code == 0)
+                {
+                    Hashtable respHt = ret;
+                    string sessionKey = respHt["sessionKey"] as string;
+                    Debug.Log("session key:" + sessionKey);
+                    cb(0, new Dictionary<string, string>() { { "sessionKey", sessionKey } });
+                }
+                else
+                {
+                    cb(code, null);
+                }
             });
         }
 

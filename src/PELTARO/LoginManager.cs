@@ -44,6 +44,23 @@ namespace PELTARO
 		
 		/// 国内
 		private static readonly string URL_CHINA= "https://ac.login-cn.example:8443/api/";
+
+		/// <summary>
+		/// The account server address: the setting "accounturl", else the global server.
+		/// </summary>
+		[BaseManagerGlobalConfig]
+		public string accounturl
+		{
+			get
+			{
+				string val = config["accounturl"];
+				return string.IsNullOrEmpty(val) ? URL_GLOBAL : val;
+			}
+			set
+			{
+				config["accounturl"] = value;
+			}
+		}
 		
 		/// settings 中传入此值，表示不使用SDK自带的界面
 		public const string CUSTOM_UI 	= "CUSTOM_UI";
@@ -210,14 +227,14 @@ namespace PELTARO
 		}
 
 		/// <summary>
-		/// Starts on the global server; OnDNSStatusChanged may later switch the base URL to the
-		/// China server.
+		/// Starts on the account server of the settings (accounturl); OnDNSStatusChanged may later
+		/// switch the base URL to the China server.
 		/// </summary>
 		protected override void InitManager()
 		{
 			base.InitManager();
 			var header = ServiceHelper.GetHeaderInfo();
-			ClientAPI.SetAPIconfig(header.apiid, header.apisig, LoginManager.URL_GLOBAL);
+			ClientAPI.SetAPIconfig(header.apiid, header.apisig, accounturl);
 			SingletonMonoBehaviourClass<LoginManagerSessionChecker>.instance.Start();
 		}
 
@@ -233,7 +250,7 @@ namespace PELTARO
 			}
 			else if (res == DnsLocationDetector.ResultEnum.Global)
 			{
-				ClientAPI.SetAPIconfig(header.apiid, header.apisig, LoginManager.URL_GLOBAL);
+				ClientAPI.SetAPIconfig(header.apiid, header.apisig, accounturl);
 			}
 		}
 
@@ -478,6 +495,12 @@ namespace PELTARO
 		/// <param name="callback">Callback.</param>
 		public void GetAccount(string id=null,Action<int,Hashtable> callback=null)
 		{
+			_GetAccount((code, info) => {
+				if (callback != null)
+				{
+					callback(code, code == 0 ? new Hashtable(){{KEY_USER_ID, mLoginData.userId}} : null);
+				}
+			}, "getaccount");
 		}
 		private void GetAccount(string id)
 		{

@@ -14,6 +14,7 @@ namespace UnityEngine
         internal static List<string> drawing = new List<string>();
         internal static string pressed;
         internal static bool pressFound;
+        internal static int pressSkip;
 
         /// <summary>What OnGUI drew in the last frame: labels as they read, buttons as "[label]".</summary>
         public static IReadOnlyList<string> Drawn { get; private set; } = new List<string>();
@@ -29,7 +30,7 @@ namespace UnityEngine
         internal static bool DrawButton(string text)
         {
             drawing.Add("[" + text + "]");
-            if (pressed != text) return false;
+            if (pressed != text || pressSkip-- > 0) return false;
             pressed = null;
             pressFound = true;
             return true;
