@@ -34,7 +34,11 @@ namespace UnityEngine
         /// <summary>Clears every object, scene, setting and log: a fresh player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in Objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
+            foreach (GameObject go in Objects.ToArray())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             Objects.Clear();
             coroutines.Clear();
             invokes.Clear();
