@@ -49,6 +49,7 @@ namespace UnityEngine
             pending = 0;
             PlayerPrefs.Open(null);
             phone.Clear();
+            Input.held.Clear();
         }
 
         public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
@@ -191,7 +192,7 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyNow(c);
+                foreach (Component c in go.components.Skip(1).ToArray()) DestroyNow(c);
                 go.destroyed = true;
                 go.transform.parent?.children.Remove(go.transform);
                 Objects.Remove(go);
