@@ -70,21 +70,13 @@ namespace Example
                 case "next":
                     for (int i = words.Length > 1 ? int.Parse(words[1]) : 1; i > 0; i--)
                     {
-                        string pressed = null;
-                        for (int frame = 0; pressed == null && frame < 500; frame++)
-                            if ((pressed = NextButtons.FirstOrDefault(Host.Click)) == null) Host.Step();
+                        string pressed = Next();
                         if (pressed == null) { Console.WriteLine("nothing to press for 10 s"); break; }
                         Console.WriteLine("pressed " + pressed);
-                        Host.Wait(0.1f);
                     }
                     return true;
                 case "move": Steer(new Vector3(Number(words[1]), Number(words[2]), 0f)); return true;
-                case "goto":
-                    SpaceController space = GameController.Instance.spaceCtrl;
-                    StarBase star = space == null ? null : space.starPool.FirstOrDefault(s => s.starBaseData.starId == words[1]);
-                    if (star == null) { Console.WriteLine("no star " + words[1] + " in space"); return true; }
-                    Steer(star.starBaseData.position - space.mainLayerPos);
-                    return true;
+                case "goto": if (!Goto(words[1])) Console.WriteLine("no star " + words[1] + " in space"); return true;
                 case "hold":
                     KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
                     Host.SetKey(key, true);
@@ -102,10 +94,30 @@ namespace Example
             return false;
         }
 
+        /// <summary>Presses the first of the dialogue/report/list buttons to show up within 10 s; its name, or null.</summary>
+        public static string Next()
+        {
+            string pressed = null;
+            for (int frame = 0; pressed == null && frame < 500; frame++)
+                if ((pressed = NextButtons.FirstOrDefault(Host.Click)) == null) Host.Step();
+            Host.Wait(0.1f);
+            return pressed;
+        }
+
+        /// <summary>Steers the ship onto the star; false when space has no such star.</summary>
+        public static bool Goto(string starId)
+        {
+            SpaceController space = GameController.Instance.spaceCtrl;
+            StarBase star = space == null ? null : space.starPool.FirstOrDefault(s => s.starBaseData.starId == starId);
+            if (star == null) return false;
+            Steer(star.starBaseData.position - space.mainLayerPos);
+            return true;
+        }
+
         static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
 
         /// <summary>A finger held off its starting point steers the ship at its speed: one Moved frame a step.</summary>
-        static void Steer(Vector3 distance)
+        public static void Steer(Vector3 distance)
         {
             SpaceController space = GameController.Instance.spaceCtrl;
             Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);

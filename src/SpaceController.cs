@@ -105,7 +105,7 @@ public class SpaceController : TSBehaviour
 	public List<StarBase> starPool = new List<StarBase>();
 	public CoordinateInfo lastCoordinateInfo;
 	public bool isDetectorEnable;
-	/// <summary>The detector's find: the nearest star not yet owned.</summary>
+	/// <summary>The detector's find: the nearest star not yet scanned.</summary>
 	public StarBase detectStar;
 	public bool isShowHintSection;
 
@@ -173,7 +173,7 @@ public class SpaceController : TSBehaviour
 		{
 			detectStar = null;
 			foreach (StarBase star in starPool)
-				if (!star.isOwn && (detectStar == null || Distance(star) < Distance(detectStar)))
+				if (!star.CheckScanned() && (detectStar == null || Distance(star) < Distance(detectStar)))
 					detectStar = star;
 		}
 	}
