@@ -34,7 +34,11 @@ namespace UnityEngine
         /// <summary>Clears every object, scene, setting and log: a fresh player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in Objects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in Objects.ToArray())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             Objects.Clear();
             coroutines.Clear();
             invokes.Clear();
@@ -191,10 +195,11 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+                Transform t = go.transform;
+                foreach (Transform child in t.children.ToArray()) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.Skip(1).ToArray()) DestroyNow(c);
-                go.destroyed = true;
-                go.transform.parent?.children.Remove(go.transform);
+                t.destroyed = go.destroyed = true;
+                t.parent?.children.Remove(t);
                 Objects.Remove(go);
             }
             else if (obj is Component c)
