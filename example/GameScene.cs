@@ -173,7 +173,8 @@ namespace Example
             if (room != null && room.gameObject.activeSelf)
                 Line("room", "on " + (room.nowRoomTile != null ? room.nowRoomTile.roomName : "-") + ", heroes in " + room.heroesRoom + ", pet in " + room.petRoom
                     + (room.isHeroineShow ? ", heroine shown" : "") + ", terminal " + room.roomSpaceTerminalCtrl.state + ", state " + room.roomsAniState
-                    + (room.nowCutscene.Length > 0 ? ", cutscene " + room.nowCutscene : "") + (room.CanMoveCamera ? ", interactive" : ""));
+                    + (room.nowCutscene.Length > 0 ? ", cutscene " + room.nowCutscene : "") + (room.CanMoveCamera ? ", interactive" : "")
+                    + string.Concat(room.products.Select(p => ", product " + p.Key + (p.Value ? " equipped" : ""))));
             Line("room HUD", ui.roomHUD.activeSelf ? "EnterSpace" + (ui.roomHUDCollectionNew ? ", new collection" : "") : "");
             Line("music", AudioController.Instance.nowBGM + ", " + AudioController.Instance.nowSnapshot);
             PlayerInfo info = SaveInfoManager.Instance.playerInfo;
