@@ -53,6 +53,7 @@ namespace UnityEngine
             pending = 0;
             PlayerPrefs.Open(null);
             phone.Clear();
+            Input.held.Clear();
         }
 
         public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
