@@ -5,17 +5,14 @@
 // The session comes in the X-API-SESSION header; errors answer {"error":{"code":N,"message":"..."}}.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Services
 {
-    public class AccountServer : IDisposable
+    public class AccountServer : LocalServer
     {
         class Account
         {
@@ -30,7 +27,6 @@ namespace Services
             public Error(int code, string message, int status = 400) : base(message) { this.code = code; this.status = status; }
         }
 
-        readonly HttpListener listener = new HttpListener();
         readonly object gate = new object();
         readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         readonly Dictionary<string, (string userId, string deviceId)> sessions = new Dictionary<string, (string, string)>();
@@ -49,48 +45,28 @@ namespace Services
         /// <summary>One server for the whole run, started on a free port at first use.</summary>
         public static AccountServer Shared { get { return shared ?? (shared = new AccountServer(0)); } }
 
-        public AccountServer(int port)
+        public AccountServer(int port) : base(port)
         {
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Url = "http://127.0.0.1:" + port + "/api/";
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            listener.BeginGetContext(OnRequest, null);
+            Url = Root + "/api/";
         }
-
-        public void Dispose() { listener.Close(); }
 
         /// <summary>Drops every session, as when they expire at the server.</summary>
         public void ExpireSessions() { lock (gate) sessions.Clear(); }
 
-        void OnRequest(IAsyncResult ar)
+        protected override string Answer(HttpListenerRequest request, string body, out int status)
         {
-            HttpListenerContext context;
-            try { context = listener.EndGetContext(ar); listener.BeginGetContext(OnRequest, null); }
-            catch (Exception) { return; }
-            int status = 200;
+            status = 200;
             object answer;
             try
             {
-                string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 JObject json = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
-                string path = context.Request.Url.AbsolutePath;
+                string path = request.Url.AbsolutePath;
                 path = path.StartsWith("/api/") ? path.Substring(5) : path;
-                lock (gate) answer = Handle(context.Request.HttpMethod, path, json, context.Request.Headers["X-API-SESSION"]);
+                lock (gate) answer = Handle(request.HttpMethod, path, json, request.Headers["X-API-SESSION"]);
             }
             catch (Error e) { status = e.status; answer = new { error = new { code = e.code, message = e.Message } }; }
             catch (JsonException e) { status = 400; answer = new { error = new { code = 1001, message = e.Message } }; }
-            byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
+            return JsonConvert.SerializeObject(answer);
         }
 
         object Handle(string method, string path, JObject json, string session)

@@ -6,18 +6,14 @@
 // on success.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Services
 {
-    public class PurchaseServer : IDisposable
+    public class PurchaseServer : LocalServer
     {
         class Deal
         {
@@ -27,46 +23,24 @@ namespace Services
         }
 
         readonly Dictionary<string, List<Deal>> users = new Dictionary<string, List<Deal>>();
-        readonly HttpListener listener = new HttpListener();
 
         /// <summary>The address to point the settings at.</summary>
         public readonly string Url;
 
         /// <summary>Listens on this port of 127.0.0.1 (0: any free one).</summary>
-        public PurchaseServer(int port)
+        public PurchaseServer(int port) : base(port)
         {
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Url = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            Task.Run(Serve);
+            Url = Root;
         }
 
-        async Task Serve()
+        protected override string Answer(HttpListenerRequest request, string body, out int status)
         {
-            while (true)
+            status = 200;
+            try
             {
-                HttpListenerContext context;
-                try { context = await listener.GetContextAsync(); }
-                catch (Exception) { return; }
-                string answer;
-                try
-                {
-                    JObject request = JObject.Parse(new StreamReader(context.Request.InputStream).ReadToEnd());
-                    lock (users) answer = Answer(context.Request.Url.AbsolutePath.Trim('/'), request).ToString(Formatting.None);
-                }
-                catch (Exception e) { answer = new JObject { { "result", "bad request: " + e.Message } }.ToString(Formatting.None); }
-                byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                lock (users) return Answer(request.Url.AbsolutePath.Trim('/'), JObject.Parse(body)).ToString(Formatting.None);
             }
+            catch (Exception e) { return new JObject { { "result", "bad request: " + e.Message } }.ToString(Formatting.None); }
         }
 
         List<Deal> Deals(string user)
@@ -124,7 +98,5 @@ namespace Services
         {
             return new JArray(deals.Select(d => new JObject { { "TransactionID", d.TransactionID }, { "PayItem", d.PayItem } }));
         }
-
-        public void Dispose() { listener.Close(); }
     }
 }

@@ -4,54 +4,37 @@
 // (one word, no spaces) or remove it (it was registered), {"result":false} otherwise.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using Newtonsoft.Json.Linq;
 
 namespace Services
 {
-    public class PushServer : IDisposable
+    public class PushServer : LocalServer
     {
-        readonly HttpListener listener = new HttpListener();
         readonly HashSet<string> tokens = new HashSet<string>();
 
         /// <summary>The address to set as the manager's pushurl.</summary>
         public readonly string Url;
 
         /// <summary>Starts listening on 127.0.0.1 at that port (0 = any free port).</summary>
-        public PushServer(int port = 0)
+        public PushServer(int port = 0) : base(port)
         {
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Url = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            listener.BeginGetContext(Answer, null);
+            Url = Root;
         }
 
         /// <summary>The tokens registered now.</summary>
         public string[] Tokens { get { lock (tokens) return tokens.ToArray(); } }
 
-        void Answer(IAsyncResult ar)
+        protected override string Answer(HttpListenerRequest request, string body, out int status)
         {
-            HttpListenerContext context;
-            try { context = listener.EndGetContext(ar); listener.BeginGetContext(Answer, null); }
-            catch (Exception) { return; }
-            string path = context.Request.Url.AbsolutePath;
-            bool known = context.Request.HttpMethod == "POST" && (path == "/pushmessage/register" || path == "/pushmessage/remove");
+            string path = request.Url.AbsolutePath;
+            bool known = request.HttpMethod == "POST" && (path == "/pushmessage/register" || path == "/pushmessage/remove");
             bool result = false;
             if (known)
             {
                 string token = null;
-                try { token = (string)JObject.Parse(new StreamReader(context.Request.InputStream).ReadToEnd())["DeviceToken"]; }
+                try { token = (string)JObject.Parse(body)["DeviceToken"]; }
                 catch (Exception) { }
                 lock (tokens)
                 {
@@ -59,13 +42,8 @@ namespace Services
                     else if (!string.IsNullOrEmpty(token) && !token.Any(char.IsWhiteSpace)) { tokens.Add(token); result = true; }
                 }
             }
-            byte[] body = Encoding.UTF8.GetBytes(result ? "{\"result\":true}" : "{\"result\":false}");
-            context.Response.StatusCode = known ? 200 : 404;
-            context.Response.ContentType = "application/json";
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
+            status = known ? 200 : 404;
+            return result ? "{\"result\":true}" : "{\"result\":false}";
         }
-
-        public void Dispose() { listener.Close(); }
     }
 }
