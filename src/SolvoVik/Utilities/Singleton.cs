@@ -3,29 +3,14 @@ using UnityEngine;
 namespace SolvoVik.Utilities
 {
     /// <summary>
-    /// One T for the game, reached through Instance: the one a scene holds, or else one made on first
-    /// use on its own GameObject that is kept across scene loads.
+    /// One T for the game, reached through Instance: the same one-per-game object as
+    /// PELTARO.SingletonMonoBehaviourClass.
     /// </summary>
-    public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+    public class Singleton<T> : PELTARO.SingletonMonoBehaviourClass<T> where T : MonoBehaviour
     {
-        private static T _instance;
-
         public static T Instance
         {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = FindObjectOfType<T>();
-                }
-                if (_instance == null)
-                {
-                    GameObject obj = new GameObject(typeof(T).Name);
-                    DontDestroyOnLoad(obj);
-                    _instance = obj.AddComponent<T>();
-                }
-                return _instance;
-            }
+            get { return instance; }
         }
     }
 }
