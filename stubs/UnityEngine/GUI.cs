@@ -54,12 +54,14 @@ namespace UnityEngine
 
     public static partial class Host
     {
-        /// <summary>Presses the OnGUI button with this label in the next frame; false when no such button was drawn.</summary>
-        public static bool PressGui(string label)
+        /// <summary>Presses the n-th (from 1) OnGUI button with this label in the next frame; false when no such button was drawn.</summary>
+        public static bool PressGui(string label, int occurrence = 1)
         {
             GUI.pressed = label;
             GUI.pressFound = false;
+            GUI.pressSkip = occurrence - 1;
             Step();
+            GUI.pressSkip = 0;
             return GUI.pressFound;
         }
     }

@@ -130,6 +130,12 @@ namespace UnityEngine
                 if (at <= Time.time) { toDestroy.Remove((obj, at)); DestroyNow(obj); }
         }
 
+        /// <summary>The player sends the app to the background and back: every active script gets OnApplicationPause.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour mb in Live()) CallMessage(mb, "OnApplicationPause", paused);
+        }
+
         static List<MonoBehaviour> Live()
         {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
