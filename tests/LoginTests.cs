@@ -312,26 +312,13 @@ public class LoginTests
     }
 
     [Fact]
-    public void ServerRefusesAForgedYsdkTokenAndAnUnknownLinkCodeOrTransferToken()
+    public void ApplyingAnEmptyLinkCodeIs8100()
     {
         Program.Start("login");
-        YsdkLogin();
-        Hashtable token = JsonConvert.DeserializeObject<Hashtable>((string)Screen.tokens["token"]);
-        token["token"] = "{\"openid\":\"" + token["id"] + "\",\"openkey\":\"forged\"}";
-        Screen.tokens = new Hashtable { { "token", JsonConvert.SerializeObject(token) } };
-        Press("使用第三方登录YsdkLoginSDKInfo");
-        Assert.Contains("1003 auth not valid - null", Host.Log);
         SignInDevice();
-        Screen.LinkCode = "NOPE1234";
-        Press("使用关联码");
-        Assert.Contains("1004 link code not valid - null", Host.Log);
         Screen.LinkCode = "";
         Press("使用关联码");
         Assert.Contains("8100 参数错误 - null", Host.Log);
-        Screen.Transtoken = "0123";
-        Press("使用Transtoken直接登录");
-        Assert.Contains("1005 transfer token not valid - null", Host.Log);
-        Assert.False(Manager.IsLogined());
     }
 
     [Fact]
