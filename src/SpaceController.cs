@@ -136,11 +136,12 @@ public class SpaceController : TSBehaviour
 		}
 	}
 
-	public void RegisterUserTouchCallback(Action<TouchPhase, Vector3> cb) { onUserTouch += cb; }
+	// A callback registered again is kept once.
+	public void RegisterUserTouchCallback(Action<TouchPhase, Vector3> cb) { onUserTouch -= cb; onUserTouch += cb; }
 	public void DeregisterUserTouchCallback(Action<TouchPhase, Vector3> cb) { onUserTouch -= cb; }
-	public void RegisterUserKeyboardCallback(Action<TouchPhase, Vector3> cb) { onUserKeyboard += cb; }
+	public void RegisterUserKeyboardCallback(Action<TouchPhase, Vector3> cb) { onUserKeyboard -= cb; onUserKeyboard += cb; }
 	public void DeregisterUserKeyboardCallback(Action<TouchPhase, Vector3> cb) { onUserKeyboard -= cb; }
-	public void RegisterUpdateMainLayerCallback(Action<Vector3> cb) { onUpdateMainLayer += cb; }
+	public void RegisterUpdateMainLayerCallback(Action<Vector3> cb) { onUpdateMainLayer -= cb; onUpdateMainLayer += cb; }
 	public void DeregisterUpdateMainLayerCallback(Action<Vector3> cb) { onUpdateMainLayer -= cb; }
 
 	void Update()
