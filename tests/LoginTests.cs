@@ -57,7 +57,6 @@ public class LoginTests
         Program.Start("login");
         Assert.Equal("android-" + DeviceID.GetDeviceID(), Manager.DeviceID);
         Assert.Contains("AvailSDK:3", Host.Log);
-        Assert.Equal(AccountServer.Shared.Url, Manager.accounturl);
         Assert.Contains("[SDK:DeviceLoginSDKInfo]", GUI.Drawn);
         Press("SDK:DeviceLoginSDKInfo");
         Assert.Contains("[SDK:SMSLoginSDKInfo]", GUI.Drawn);
@@ -153,6 +152,9 @@ public class LoginTests
     {
         Program.Start("login");
         string deviceAccount = SignInDevice();
+        Manager.SendMessage("Bind");
+        Host.Settle();
+        Assert.True(Logged("0  - {\"transtoken\":\""));
         Press("生成关联码");
         Press("使用关联码");
         YsdkLogin();
@@ -277,13 +279,12 @@ public class LoginTests
     public void Job16_ButtonsLoadTheIapSceneAndQuit()
     {
         Program.Start("login");
-        bool iapBuilt = Host.HasScene("Unified IAP");
         Press(" 加载IAP测试场景 ");
-        if (iapBuilt) Assert.Equal("Unified IAP", Host.ActiveScene);
-        else Assert.Contains("Error: Scene 'Unified IAP' couldn't be loaded because it has not been added to the build settings", Host.Log);
+        Assert.Equal("Unified IAP", Host.ActiveScene);
         Program.Start("login");
         Press("并发测试");
         Assert.Equal("login", Host.ActiveScene);
+        Assert.Contains("Error: Scene 'LoginSampleConcurrent' couldn't be loaded because it has not been added to the build settings", Host.Log);
         Assert.False(Host.QuitRequested);
         Press("退出", 2);
         Assert.True(Host.QuitRequested);

@@ -21,7 +21,6 @@ namespace HTTP
         public float timeout = 30f;
         public Response response;
         public Exception exception;
-        public bool isDone;
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
         public Request(string method, string uri, byte[] bytes = null)
@@ -55,7 +54,6 @@ namespace HTTP
                 catch (Exception e) { exception = e is TaskCanceledException ? new TimeoutException("timed out after " + timeout + " s") : e; }
                 Host.Post(() =>
                 {
-                    isDone = true;
                     try { callback?.Invoke(this); }
                     catch (Exception e) { Debug.LogException(e); }
                 });
