@@ -32,6 +32,7 @@ namespace Example
                        "pressn N LABEL press the N-th button with that label, spaces around it left out (the second 退出 quits)\n" +
                        "pause | resume send the app to the background / bring it back\n" +
                        "ysdk cancel    the player cancels the next YSDK login on the phone\n" +
+                       "account        the game asks LoginManager.GetAccount for the signed-in account\n" +
                        "ysdkbuy ID PRICE NAME | DESC   the game buys an item through YSDKSDKMgr";
             }
         }
@@ -65,6 +66,9 @@ namespace Example
                 case "ysdk":
                     if (rest != "cancel") return false;
                     YsdkPhone.CancelNextLogin = true;
+                    return true;
+                case "account":
+                    LoginManager.instance.GetAccount(null, (code, data) => Console.WriteLine("GetAccount: " + code + " " + JsonConvert.SerializeObject(data)));
                     return true;
                 case "ysdkbuy":
                     string[] text = string.Join(" ", words.Skip(3)).Split('|');

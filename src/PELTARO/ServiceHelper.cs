@@ -5,7 +5,7 @@ using UnityEngine;
 namespace PELTARO
 {
 	/// <summary>
-	/// Who the PELTARO services serve: the user, the session and the app's API id and signature
+	/// Who the PELTARO services serve: the user and the app's API id and signature
 	/// (read from Resources/PELTARO/ServiceHelper until Init gives others).
 	/// </summary>
 	public static class ServiceHelper
@@ -20,19 +20,13 @@ namespace PELTARO
 
 		public static string UserID { get; private set; }
 
-		public static string Session { get; private set; }
-
-		public static string Channel { get; private set; }
-
 		/// <summary>
-		/// Sets the user and session the services act for; a null or empty API id or signature
-		/// keeps the one set before. The callback gets what the services now hold.
+		/// Sets the user the services act for; a null or empty API id or signature keeps the one
+		/// set before. The callback gets the user, session, API id and channel now in use.
 		/// </summary>
 		public static void Init(string userid, string session, string apiid, string apisig, string channel = null, Action<JObject> callback = null)
 		{
 			UserID = userid;
-			Session = session;
-			Channel = channel;
 			HeaderInfo header = GetHeaderInfo();
 			if (!string.IsNullOrEmpty(apiid))
 			{
@@ -44,7 +38,7 @@ namespace PELTARO
 			}
 			if (callback != null)
 			{
-				callback(new JObject { { "userid", UserID }, { "session", Session }, { "apiid", header.apiid }, { "channel", Channel } });
+				callback(new JObject { { "userid", userid }, { "session", session }, { "apiid", header.apiid }, { "channel", channel } });
 			}
 		}
 
