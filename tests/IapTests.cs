@@ -1,8 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using PELTARO;
 using Phone;
 using UnityEngine;
@@ -34,21 +35,24 @@ public class IapTests
     [Fact]
     public void Start_LabelsInitAndUnprocessedListedThenProcessed()
     {
-        Example.Program.Start("iap");
+        Host.Reset();
+        Host.RegisterScene("Unified IAP", new Example.IapScene().Build);
+        Host.LoadScene("Unified IAP", false);
+        Host.Step();
+        // IAPTest.Start ran: a new user, the store's init answer due at the next frame. The purchase
+        // server holds a deal of this user paid but not yet processed (the goods not given).
+        JObject deal = new JObject { { "TransactionID", "t-1" }, { "PayItem", "com.themonsterchef.potion_1" } };
+        using (HttpClient http = new HttpClient())
+            http.PostAsync(IAPManager.instance.iapurl + "/record", new StringContent(new JObject { { "userid", ServiceHelper.UserID }, { "deals", new JArray(deal) } }.ToString())).Result.EnsureSuccessStatusCode();
+        Host.Settle();
         Assert.Equal("无尽模式 12 CNY", GameObject.Find("BuyButton1").GetComponentInChildren<Text>().text);
         Assert.Equal("TapTapDLC 测试商品 0.01 CNY", GameObject.Find("BuyButton2").GetComponentInChildren<Text>().text);
         Assert.Equal("Auto Gen New UserID:" + ServiceHelper.UserID, Lines("Auto Gen New UserID:").Single());
         Assert.Contains("SDK:TaptapDLCIAPSDKInfo init is Ok", Host.Log);
-        // A purchase paid but not yet processed is what the init callback lists and marks processed.
-        StoreBilling.MarkPaid("com.themonsterchef.potion_1");
-        Assert.Equal("OK", Buy("com.themonsterchef.potion_1"));
-        string id = All().unprocessed.Single().TransactionID;
-        Host.CallMessage(IAPTest.Instance, "InitCallback", IAPManager.instance.GetSDKInfo(IAPSDKEnum.TaptapDLCIAPSDKInfo), ResultEnum.Success, new Hashtable());
-        Host.Settle();
-        Assert.Contains("IAP TransactionID:" + id + ",PayItem:com.themonsterchef.potion_1", Host.Log);
+        Assert.Contains("IAP TransactionID:t-1,PayItem:com.themonsterchef.potion_1", Host.Log);
         var all = All();
         Assert.Empty(all.unprocessed);
-        Assert.Equal(id, all.processed.Single().TransactionID);
+        Assert.Equal("t-1", all.processed.Single().TransactionID);
     }
 
     [Fact]
