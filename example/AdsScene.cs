@@ -12,13 +12,14 @@ using UnityEngine.UI;
 
 namespace Example
 {
-    /// <summary>An available network in a pick set that has no provider class of that kind here: the SDK's calls, empty.</summary>
-    public class ListedProvider : AdProviderVideo, AdProviderInterstitial, AdProviderWall
+    /// <summary>
+    /// An available video network in a pick set whose provider class here is not a video provider the
+    /// pickers take (UnityAds, Vungle, Mobvista have no LoadVideo): the SDK's calls, empty.
+    /// </summary>
+    public class ListedProvider : AdProviderVideo
     {
         public void Init() { }
         public void LoadVideo(string placement = null) { }
-        public void LoadInterstitial(string placement = null) { }
-        public void LoadWall() { }
     }
 
     /// <summary>Updates the scene's loader each frame, as its owner does, and prints each state change with its time.</summary>
@@ -168,7 +169,7 @@ namespace Example
                     else if (words[1] == "interstitial")
                         Pick<M_InterstitialProvider, AdProviderInterstitial>(names, n, p => WZAd, Priority.GetPrimeAvailableInterstitialProvider);
                     else
-                        Pick<M_WallProvider, AdProviderWall>(names, n, p => new ListedProvider(), Priority.GetPrimeAvailableWallProvider);
+                        Pick<M_WallProvider, AdProviderWall>(names, n, p => Tapjoy, Priority.GetPrimeAvailableWallProvider);
                     return true;
                 case "loader": NewLoader(words[1]); return true;
                 case "finish": if (finishShow != null) finishShow(); return true;

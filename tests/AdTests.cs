@@ -118,6 +118,7 @@ public class AdTests
         Assert.IsType<YoMobProvider>(AdLoader<M_VideoProvider, AdProviderVideo>.GetProvider(M_VideoProvider.YoMob));
         Assert.Contains("init yomob", Host.Log);
         Assert.IsType<WZAdProvider>(AdLoader<M_InterstitialProvider, AdProviderInterstitial>.GetProvider(M_InterstitialProvider.WZAd));
+        Assert.IsType<TapjoyProvider>(AdLoader<M_WallProvider, AdProviderWall>.GetProvider(M_WallProvider.Tapjoy));
     }
 
     [Fact]

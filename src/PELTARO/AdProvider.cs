@@ -16,7 +16,10 @@ namespace PELTARO
 	{
 	}
 
-	public interface IAdProviderWall
+	/// <summary>
+	/// A plain-class wall network: a wall provider the loaders and the mediation order work with.
+	/// </summary>
+	public interface IAdProviderWall : AdProviderWall
 	{
 	}
 }
