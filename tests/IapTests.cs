@@ -40,19 +40,20 @@ public class IapTests
         Host.LoadScene("Unified IAP", false);
         Host.Step();
         // IAPTest.Start ran: a new user, the store's init answer due at the next frame. The purchase
-        // server holds a deal of this user paid but not yet processed (the goods not given).
-        JObject deal = new JObject { { "TransactionID", "t-1" }, { "PayItem", "com.themonsterchef.potion_1" } };
+        // server holds two deals of this user paid but not yet processed (the goods not given).
+        JArray deals = new JArray(new JObject { { "TransactionID", "t-1" }, { "PayItem", "com.themonsterchef.potion_1" } },
+            new JObject { { "TransactionID", "t-2" }, { "PayItem", "monthcard.monster.dorvonix" } });
         using (HttpClient http = new HttpClient())
-            http.PostAsync(IAPManager.instance.iapurl + "/record", new StringContent(new JObject { { "userid", ServiceHelper.UserID }, { "deals", new JArray(deal) } }.ToString())).Result.EnsureSuccessStatusCode();
+            http.PostAsync(IAPManager.instance.iapurl + "/record", new StringContent(new JObject { { "userid", ServiceHelper.UserID }, { "deals", deals } }.ToString())).Result.EnsureSuccessStatusCode();
         Host.Settle();
         Assert.Equal("无尽模式 12 CNY", GameObject.Find("BuyButton1").GetComponentInChildren<Text>().text);
         Assert.Equal("TapTapDLC 测试商品 0.01 CNY", GameObject.Find("BuyButton2").GetComponentInChildren<Text>().text);
         Assert.Equal("Auto Gen New UserID:" + ServiceHelper.UserID, Lines("Auto Gen New UserID:").Single());
         Assert.Contains("SDK:TaptapDLCIAPSDKInfo init is Ok", Host.Log);
-        Assert.Contains("IAP TransactionID:t-1,PayItem:com.themonsterchef.potion_1", Host.Log);
+        Assert.Equal(new[] { "IAP TransactionID:t-1,PayItem:com.themonsterchef.potion_1", "IAP TransactionID:t-2,PayItem:monthcard.monster.dorvonix" }, Lines("IAP TransactionID:"));
         var all = All();
         Assert.Empty(all.unprocessed);
-        Assert.Equal("t-1", all.processed.Single().TransactionID);
+        Assert.Equal(new[] { "t-1", "t-2" }, all.processed.Select(d => d.TransactionID));
     }
 
     [Fact]
