@@ -47,7 +47,7 @@ namespace Phone
         }
 
         /// <summary>For tests only: the store is paid for the next purchase of this item.</summary>
-        public static void MarkPaid(string itemId) { paid.Add(itemId); }
+        internal static void MarkPaid(string itemId) { paid.Add(itemId); }
 
         static void StartLogin(string platform)
         {
