@@ -255,7 +255,8 @@ namespace Example
                 Console.WriteLine(name + ": '" + t.text + "' " + t.color);
             }
             Console.WriteLine("ChangePanel: " + Panel());
-            Console.WriteLine("Hero triggers set: " + string.Join(", ", hero.triggersSet) + "; AnimatorTester states: " + string.Join(", ", hero.GetComponent<AnimatorTester>().statesName));
+            Console.WriteLine("Hero triggers set: " + string.Join(", ", hero.triggersSet) + "; AnimatorTester states: " + string.Join(", ", hero.GetComponent<AnimatorTester>().statesName)
+                + "; Cheer lists: " + string.Join(", ", GameObject.Find("Cheer").GetComponent<SetEasyTriggerAniEvent>().statesName));
             Console.WriteLine("Main Camera: " + GameObject.Find("Main Camera").transform.position);
             Console.WriteLine("messages received: " + string.Join(", ", GameObject.Find("Receiver").GetComponent<MessageReceiver>().received));
             Console.WriteLine("callbacks run: " + string.Join(", ", callbacks));

@@ -56,6 +56,7 @@ public class CutsceneTests
         Assert.Equal("", Find<Text>("Narration").text);
         Host.Wait(0.7f);
         Assert.Equal(new[] { "CHEER" }, Find<Animator>("Hero").triggersSet);
+        Assert.Equal(new[] { "IDLE", "WALK", "RUN", "CHEER" }, Find<SetEasyTriggerAniEvent>("Cheer").statesName);
         Assert.InRange(Find<Text>("Narration").text.Length, 1, 10);
         Host.Wait(1.5f);
         Assert.Equal("A new star system lies ahead.", Find<Text>("Narration").text);

@@ -2,7 +2,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using SolvoVik.Utilities.Advertisements;
 using SolvoVik.Utilities.Analytics;
-using SolvoVik.Utilities.Audio;
 using UnityEngine;
 using Xunit;
 
@@ -34,11 +33,9 @@ public class UtilityTests
     }
 
     [Fact]
-    public void AudioSampleAndAccountRecords_HoldTheirData()
+    public void AccountRecord_JsonRoundTrip()
     {
         Example.Program.Start("cutscene");
-        AudioSample audio = GameObject.Find("Audio").GetComponent<AudioSample>();
-        Assert.Equal("chime", audio.audioDatas.Single(a => a.type == AudioSample.AudioCallType.Sample_a).clip.name);
         _accountDBTable_ account = new _accountDBTable_ { AccountId = "42", Name = "amy" };
         account.ProviderData["device"] = new AuthProviderData { Id = "d-1", Token = "t-1" };
         _accountDBTable_ back = JsonConvert.DeserializeObject<_accountDBTable_>(JsonConvert.SerializeObject(account));

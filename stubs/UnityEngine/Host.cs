@@ -17,7 +17,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
         static readonly ConcurrentQueue<Action> mainThread = new ConcurrentQueue<Action>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
@@ -163,7 +163,7 @@ namespace UnityEngine
                 else
                 {
                     if (mb.awoken && mb.enabled) CallMessage(mb, "OnDisable");
-                    StopCoroutines(mb, null);
+                    StopCoroutines(mb);
                 }
             }
         }
@@ -214,7 +214,7 @@ namespace UnityEngine
                 {
                     if (mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy) CallMessage(mb, "OnDisable");
                     if (mb.awoken) CallMessage(mb, "OnDestroy");
-                    StopCoroutines(mb, null);
+                    StopCoroutines(mb);
                     CancelInvoke(mb, null);
                 }
                 c.destroyed = true;
@@ -230,10 +230,10 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines)
-                if (co.owner == owner && (routine == null || co.stack.Contains(routine))) co.stopped = true;
+                if (co.owner == owner) co.stopped = true;
         }
 
         static void RunCoroutines(bool endOfFrame)
@@ -290,19 +290,14 @@ namespace UnityEngine
             return false;
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add((owner, method, Time.time + time, repeat));
+            invokes.Add((owner, method, Time.time + time));
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
         }
 
         static void RunInvokes()
@@ -311,7 +306,6 @@ namespace UnityEngine
             {
                 if (i.at > Time.time + 0.0001f || !invokes.Remove(i)) continue;
                 if (i.owner.destroyed) continue;
-                if (i.repeat >= 0f) invokes.Add((i.owner, i.method, i.at + Math.Max(i.repeat, FrameTime), i.repeat));
                 MethodInfo m = null;
                 for (Type t = i.owner.GetType(); t != null && m == null; t = t.BaseType)
                     m = t.GetMethod(i.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);

@@ -1,11 +1,8 @@
 // Engine stand-in (not Unity): the download handler base that ClientAPI's handler extends.
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler { }
-
-    public class DownloadHandlerScript : DownloadHandler
+    public class DownloadHandlerScript
     {
-        public DownloadHandlerScript() { }
         protected virtual void CompleteContent() { }
         protected virtual void ReceiveContentLength(int contentLength) { }
         protected virtual bool ReceiveData(byte[] data, int dataLength) { return true; }

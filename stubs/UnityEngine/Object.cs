@@ -83,7 +83,6 @@ namespace UnityEngine
         bool active = true;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -163,8 +162,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool CompareTag(string value) { return tag == value; }
-
         public static GameObject Find(string name)
         {
             return Host.Objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
@@ -173,11 +170,6 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return Host.Objects.FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Host.Objects.Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -234,8 +226,12 @@ namespace UnityEngine
                         f.SetValue(to, v != null && map.TryGetValue(v, out object mapped) ? mapped : v);
                     }
             }
-            if (copy.activeInHierarchy)
-                foreach ((Component _, Component to) in pairs) if (to is MonoBehaviour mb) Host.Awaken(mb);
+            foreach ((Component _, Component to) in pairs)
+                if (to is MonoBehaviour mb)
+                {
+                    mb.awoken = mb.started = false;
+                    if (copy.activeInHierarchy) Host.Awaken(mb);
+                }
             return copy;
         }
     }
@@ -251,29 +247,24 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
-        public bool CompareTag(string value) { return gameObjectRef.tag == value; }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             gameObjectRef.SendMessage(methodName, value, options);
         }
     }
 
-    public partial class Transform : Component, IEnumerable
+    public partial class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentRef;
 
         public Vector3 localPosition;
-        public Vector3 localScale = Vector3.one;
-        public Vector3 localEulerAngles;
 
         public Transform parent { get { return parentRef; } set { SetParent(value); } }
         public Transform root { get { return parentRef == null ? this : parentRef.root; } }
-        public int childCount { get { return children.Count; } }
 
         public Vector3 position
         {
@@ -292,15 +283,11 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
         }
 
-        public Transform GetChild(int index) { return children[index]; }
-
         public Transform Find(string n)
         {
             foreach (Transform child in children) if (child.name == n) return child;
             return null;
         }
-
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     public partial class Behaviour : Component
@@ -334,24 +321,12 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-
-        public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, routine); }
-
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
-
         /// <summary>Calls the method of that name after <paramref name="time"/> seconds.</summary>
-        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Invoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
 
         public void CancelInvoke() { Host.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public sealed class Coroutine
