@@ -48,8 +48,10 @@ public class AudioController : TSRootBehaviour<AudioController>
 		nowSnapshot = snapshot;
 	}
 
+	/// <summary>The room comes in with the room music the save holds.</summary>
 	public void ChangeAudio_LoadingToRoom()
 	{
+		PlayBGM(SaveInfoManager.Instance.playerInfo.currentRoomBGM, true, 0.5f);
 		ChangeSnapshot(EnumAudioSnapShot.Room, snapshot_SilentToRoom);
 	}
 }

@@ -94,6 +94,7 @@ public class GameTests
         Assert.True(UI.roomHUD.activeSelf);
         Assert.Equal(new[] { "One_1" }, Info.storyReportIds);
         Assert.Contains("MG_1", Info.collectionInfos[0].Keys);
+        Assert.Equal(AudioBGM.AudioCallType.BGM_ROOM_1, AudioController.Instance.nowBGM);
     }
 
     [Fact]
@@ -282,6 +283,36 @@ public class GameTests
         Assert.False(SaveInfoManager.Instance.CheckMissionGroup("MG_S"));
         Assert.True(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.TUTORIAL_DETECTOR));
         Assert.False(UI.storyDialogCtrl.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Story_DetectorGlitchHeroineAndMusicTriggers()
+    {
+        StartInRoom("One_1");
+        Game.CheckStoryProgress("Space_1", null);
+        Press();
+        Assert.True(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_BLACKOUT) && UI.isGlitch);
+        Assert.False(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_DETECTOR));
+        Press();
+        Assert.True(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_DETECTOR));
+        Assert.False(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_BLACKOUT) || UI.isGlitch);
+        Assert.Equal(AudioBGM.AudioCallType.BGM_SPACE_2, Info.currentSpaceBGM);
+        Press();
+
+        Game.CheckStoryProgress("Intro_3", null);
+        Press();
+        Assert.True(CameraGroupController.Instance.isGlitch);
+        Press();
+        Assert.False(CameraGroupController.Instance.isGlitch);
+        Press();
+
+        Game.CheckStoryProgress("Sub_1", null, true);
+        Assert.Equal(AudioBGM.AudioCallType.BGM_ROOM_2, AudioController.Instance.nowBGM);
+        Assert.Equal(AudioBGM.AudioCallType.BGM_ROOM_2, Info.currentRoomBGM);
+        Game.CheckStoryProgress("One_1", null, true);
+        Assert.True(Game.roomCtrl.isHeroineShow);
+        Game.CheckStoryProgress("Last_2", null, true);
+        Assert.False(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.HEROINE_SHOW));
     }
 
     [Fact]
