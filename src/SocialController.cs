@@ -6,13 +6,11 @@ using System.Collections.Generic;
 /// </summary>
 public class SocialController : TSRootBehaviour<SocialController>
 {
-	public Dictionary<EnumGameCenterLeaderBoardId, int> scores = new Dictionary<EnumGameCenterLeaderBoardId, int>();
 	public List<string> achievements = new List<string>();
 	public List<string> reports = new List<string>();
 
 	public void ReportScore(EnumGameCenterLeaderBoardId id, int score)
 	{
-		scores[id] = score;
 		reports.Add(id + ":" + score);
 	}
 

@@ -422,8 +422,8 @@ public class GameTests
         Game.RepositionBtnClick();
         Assert.True(Game.SetNewLockTarget(star));
         int calls = 1;
-        while (!Game.CheckLockCoolDown(star)) calls++;
-        Assert.Equal(Mathf.FloorToInt(GameDataController.Instance.lockTime / Time.fixedDeltaTime) + 1, calls);
+        for (; !Game.CheckLockCoolDown(star); calls++) Assert.False(HUD.scanEnabled);
+        Assert.Equal(51, calls); // one fixed step of 0.02 s a call: the 1 s lock time, then the first step below zero
         Assert.True(HUD.scanEnabled);
         Assert.False(Game.CheckLockCoolDown(other));
         Game.CheckUnLockTarget(other);

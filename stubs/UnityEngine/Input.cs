@@ -4,13 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
-    public enum KeyCode { None, Space, Return, Escape, A, D, S, W, UpArrow, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { A, D, S, W, UpArrow, DownArrow, RightArrow, LeftArrow }
 
     public struct Touch
     {
-        public int fingerId;
         public TouchPhase phase;
         public Vector2 position;
         public Vector2 deltaPosition;
@@ -21,7 +20,6 @@ namespace UnityEngine
         internal static Touch touch;
         internal static int touchFrame = -1;
         internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        internal static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
 
         /// <summary>1 on the frame the host gave a touch for, else 0.</summary>
         public static int touchCount { get { return touchFrame == Time.frameCount ? 1 : 0; } }
@@ -31,8 +29,6 @@ namespace UnityEngine
         public static bool anyKey { get { return held.Count > 0; } }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
-
-        public static bool GetKeyDown(KeyCode key) { return downFrame.TryGetValue(key, out int f) && f == Time.frameCount; }
     }
 
     public static partial class Host
@@ -51,8 +47,8 @@ namespace UnityEngine
         /// <summary>Holds a key down from the next frame, or lets it go.</summary>
         public static void SetKey(KeyCode key, bool down)
         {
-            if (down && Input.held.Add(key)) Input.downFrame[key] = Time.frameCount + 1;
-            if (!down) Input.held.Remove(key);
+            if (down) Input.held.Add(key);
+            else Input.held.Remove(key);
         }
     }
 }
