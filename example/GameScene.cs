@@ -104,11 +104,11 @@ namespace Example
             return pressed;
         }
 
-        /// <summary>Steers the ship onto the star; false when space has no such star.</summary>
+        /// <summary>Steers the ship onto the star; false when space is not shown or has no such star.</summary>
         public static bool Goto(string starId)
         {
             SpaceController space = GameController.Instance.spaceCtrl;
-            StarBase star = space == null ? null : space.starPool.FirstOrDefault(s => s.starBaseData.starId == starId);
+            StarBase star = space == null || !space.gameObject.activeSelf ? null : space.starPool.FirstOrDefault(s => s.starBaseData.starId == starId);
             if (star == null) return false;
             Steer(star.starBaseData.position - space.mainLayerPos);
             return true;

@@ -191,10 +191,11 @@ public class GameTests
         Assert.False(UI.starReportCtrl.isEditable);
         Assert.Equal("Aqua", UI.starReportCtrl.planetName);
         Click("ReportConfirm");
+        SaveInfoManager.Instance.AddProgress(EnumGameProgress.HINT_MISSION);
         LockAndScan("Dead_1");
         Host.Wait(2.5f);
         Assert.Contains("Dead_1", Info.deadStars.Keys);
-        Assert.True(HUD.isShowMissionTutorial == SaveInfoManager.Instance.CheckProgress(EnumGameProgress.HINT_MISSION));
+        Assert.True(HUD.isShowMissionTutorial);
         LockAndScan("Sun");
         Host.Wait(2.5f);
         Assert.Equal("The Sun", UI.starReportCtrl.planetName);
@@ -322,6 +323,7 @@ public class GameTests
         Info.progress.Clear();
         Press(5);
         Assert.Equal(new[] { "One_1" }, Info.storyReportIds);
+        Assert.Equal("Talk_Lisa_1", Info.currentHeroineTalk);
         bool done = false;
         Game.CheckProgression(() => done = true);
         Assert.True(done);
