@@ -142,6 +142,7 @@ public class GameTests
         StartInRoom("One_1");
         SaveInfoManager.Instance.AddProgress(EnumGameProgress.TUTORIAL_MISSION);
         SaveInfoManager.Instance.AddProgress(EnumGameProgress.TUTORIAL_DETECTOR);
+        SaveInfoManager.Instance.AddProgress(EnumGameProgress.TUTORIAL_FILTER);
         EnterSpace();
         Assert.False(Game.roomCtrl.gameObject.activeSelf);
         Assert.Contains("missions", HUD.gameTutorial.text);
@@ -155,6 +156,12 @@ public class GameTests
         Press();
         Assert.True(Game.spaceCtrl.isDetectorEnable);
         Assert.True(Game.spaceCtrl.canMoveCamera);
+        Click("BackRoomButton");
+        Host.Wait(3f);
+        EnterSpace();
+        Assert.Contains("Filters", HUD.gameTutorial.text);
+        Press();
+        Assert.True(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_FILTER));
 
         Click("BackRoomButton");
         Host.Wait(3f);
