@@ -94,6 +94,7 @@ public class GameTests
         Assert.True(UI.roomHUD.activeSelf);
         Assert.Equal(new[] { "One_1" }, Info.storyReportIds);
         Assert.Contains("MG_1", Info.collectionInfos[0].Keys);
+        Assert.Equal(AudioBGM.AudioCallType.BGM_ROOM_1, AudioController.Instance.nowBGM);
     }
 
     [Fact]
@@ -141,6 +142,7 @@ public class GameTests
         StartInRoom("One_1");
         SaveInfoManager.Instance.AddProgress(EnumGameProgress.TUTORIAL_MISSION);
         SaveInfoManager.Instance.AddProgress(EnumGameProgress.TUTORIAL_DETECTOR);
+        SaveInfoManager.Instance.AddProgress(EnumGameProgress.TUTORIAL_FILTER);
         EnterSpace();
         Assert.False(Game.roomCtrl.gameObject.activeSelf);
         Assert.Contains("missions", HUD.gameTutorial.text);
@@ -154,6 +156,12 @@ public class GameTests
         Press();
         Assert.True(Game.spaceCtrl.isDetectorEnable);
         Assert.True(Game.spaceCtrl.canMoveCamera);
+        Click("BackRoomButton");
+        Host.Wait(3f);
+        EnterSpace();
+        Assert.Contains("Filters", HUD.gameTutorial.text);
+        Press();
+        Assert.True(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_FILTER));
 
         Click("BackRoomButton");
         Host.Wait(3f);
@@ -190,10 +198,11 @@ public class GameTests
         Assert.False(UI.starReportCtrl.isEditable);
         Assert.Equal("Aqua", UI.starReportCtrl.planetName);
         Click("ReportConfirm");
+        SaveInfoManager.Instance.AddProgress(EnumGameProgress.HINT_MISSION);
         LockAndScan("Dead_1");
         Host.Wait(2.5f);
         Assert.Contains("Dead_1", Info.deadStars.Keys);
-        Assert.True(HUD.isShowMissionTutorial == SaveInfoManager.Instance.CheckProgress(EnumGameProgress.HINT_MISSION));
+        Assert.True(HUD.isShowMissionTutorial);
         LockAndScan("Sun");
         Host.Wait(2.5f);
         Assert.Equal("The Sun", UI.starReportCtrl.planetName);
@@ -285,12 +294,43 @@ public class GameTests
     }
 
     [Fact]
+    public void Story_DetectorGlitchHeroineAndMusicTriggers()
+    {
+        StartInRoom("One_1");
+        Game.CheckStoryProgress("Space_1", null);
+        Press();
+        Assert.True(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_BLACKOUT) && UI.isGlitch);
+        Assert.False(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_DETECTOR));
+        Press();
+        Assert.True(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_DETECTOR));
+        Assert.False(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.ENABLE_BLACKOUT) || UI.isGlitch);
+        Assert.Equal(AudioBGM.AudioCallType.BGM_SPACE_2, Info.currentSpaceBGM);
+        Press();
+
+        Game.CheckStoryProgress("Intro_3", null);
+        Press();
+        Assert.True(CameraGroupController.Instance.isGlitch);
+        Press();
+        Assert.False(CameraGroupController.Instance.isGlitch);
+        Press();
+
+        Game.CheckStoryProgress("Sub_1", null, true);
+        Assert.Equal(AudioBGM.AudioCallType.BGM_ROOM_2, AudioController.Instance.nowBGM);
+        Assert.Equal(AudioBGM.AudioCallType.BGM_ROOM_2, Info.currentRoomBGM);
+        Game.CheckStoryProgress("One_1", null, true);
+        Assert.True(Game.roomCtrl.isHeroineShow);
+        Game.CheckStoryProgress("Last_2", null, true);
+        Assert.False(SaveInfoManager.Instance.CheckProgress(EnumGameProgress.HEROINE_SHOW));
+    }
+
+    [Fact]
     public void Progress_OneNewRoomStoryACall_SpaceStories_AvatarTalk_AndNowProgress()
     {
         Program.Start("game");
         Info.progress.Clear();
         Press(5);
         Assert.Equal(new[] { "One_1" }, Info.storyReportIds);
+        Assert.Equal("Talk_Lisa_1", Info.currentHeroineTalk);
         bool done = false;
         Game.CheckProgression(() => done = true);
         Assert.True(done);
@@ -391,8 +431,8 @@ public class GameTests
         Game.RepositionBtnClick();
         Assert.True(Game.SetNewLockTarget(star));
         int calls = 1;
-        while (!Game.CheckLockCoolDown(star)) calls++;
-        Assert.Equal(Mathf.FloorToInt(GameDataController.Instance.lockTime / Time.fixedDeltaTime) + 1, calls);
+        for (; !Game.CheckLockCoolDown(star); calls++) Assert.False(HUD.scanEnabled);
+        Assert.Equal(51, calls); // one fixed step of 0.02 s a call: the 1 s lock time, then the first step below zero
         Assert.True(HUD.scanEnabled);
         Assert.False(Game.CheckLockCoolDown(other));
         Game.CheckUnLockTarget(other);

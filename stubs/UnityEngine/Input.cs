@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
-    public enum KeyCode { None, Space, Return, Escape, A, D, S, W, UpArrow, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { A, D, S, W, UpArrow, DownArrow, RightArrow, LeftArrow }
 
     public struct Touch
     {
