@@ -248,7 +248,7 @@ namespace Example
             Console.WriteLine("Intro: " + State("Intro") + "; Epilogue: " + State("Epilogue"));
             foreach (ActorTrackGroup g in GameObject.Find("Intro").GetComponentsInChildren<ActorTrackGroup>()) Console.WriteLine(g.name + " actor: " + g.Actor.name);
             CinemaShot shot = GameObject.Find("Shot").GetComponent<CinemaShot>();
-            Console.WriteLine("Shot camera: " + shot.shotCamera.name + (shot.shotCamera.enabled ? " on" : " off") + "; Play Epilogue plays: " + GameObject.Find("Play Epilogue").GetComponent<PlayCutscene>().cutscene);
+            Console.WriteLine("Shot camera: " + shot.shotCamera.name + (shot.shotCamera.enabled ? " on" : " off") + "; Play Epilogue plays: " + GameObject.Find("Play Epilogue").GetComponent<PlayCutscene>().cutscene?.name);
             foreach (string name in new[] { "Narration", "Counter", "Report" })
             {
                 Text t = GameObject.Find(name).GetComponent<Text>();

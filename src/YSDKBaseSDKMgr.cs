@@ -5,24 +5,8 @@ using UnityEngine;
 /// Base of the store SDK bridges: one T on its own GameObject named as its class (the name the
 /// native side sends its answers to), and the Android activity it calls.
 /// </summary>
-public class YSDKBaseSDKMgr<T> : MonoBehaviour where T : YSDKBaseSDKMgr<T>
+public class YSDKBaseSDKMgr<T> : PELTARO.SingletonMonoBehaviourClass<T> where T : YSDKBaseSDKMgr<T>
 {
-	private static T mInstance;
-
-	public static T instance
-	{
-		get
-		{
-			if (mInstance == null)
-			{
-				GameObject obj = new GameObject(typeof(T).Name);
-				DontDestroyOnLoad(obj);
-				mInstance = obj.AddComponent<T>();
-			}
-			return mInstance;
-		}
-	}
-
 	protected AndroidJavaObject mCurrentActivity;
 
 	protected YSDKLoginRecord m_loginRecord;

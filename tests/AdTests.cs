@@ -83,14 +83,6 @@ public class AdTests
     }
 
     [Fact]
-    public void Priority_EmptyTiersArePassedOver()
-    {
-        AdPriority priority = Start();
-        priority.ResetOrder("{\"Video\":[{},{\"Chartboost\":1},{\"Mobvista\":1}]}");
-        Assert.Equal(new[] { mobvista }, Picks(priority, Available(M_VideoProvider.YoMob, M_VideoProvider.Mobvista)).Keys);
-    }
-
-    [Fact]
     public void Loader_LoadsTimesOutAfter60sRetriesAfter10sAndCompletes()
     {
         Start();

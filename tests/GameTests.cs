@@ -5,7 +5,7 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game (jobs 24-32) through GameController, as the player plays it in the scene "game".</summary>
+/// <summary>The game through GameController, as the player plays it in the scene "game".</summary>
 public class GameTests
 {
     static GameController Game { get { return GameController.Instance; } }

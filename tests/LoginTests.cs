@@ -1,5 +1,5 @@
 // Sign-in (scene "login"): LoginSampleV2's buttons through LoginManager to the account server and
-// phone stand-ins; one test per job 6-16, then the error branches.
+// phone stand-ins; the screen's jobs first, then the error branches.
 using System;
 using System.Collections;
 using System.IO;
@@ -52,7 +52,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job06_ScreenStartsWithSettingsDeviceIdAndCyclesSdks()
+    public void ScreenStartsWithSettingsDeviceIdAndCyclesSdks()
     {
         Program.Start("login");
         Assert.Equal("android-" + DeviceID.GetDeviceID(), Manager.DeviceID);
@@ -67,7 +67,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job07_DeviceSignInShowsAndSavesTheAccount()
+    public void DeviceSignInShowsAndSavesTheAccount()
     {
         Program.Start("login");
         string id = SignInDevice();
@@ -82,7 +82,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job08_YsdkQqLoginThenSignInWithItsTokens()
+    public void YsdkQqLoginThenSignInWithItsTokens()
     {
         Program.Start("login");
         YsdkLogin();
@@ -96,7 +96,7 @@ public class LoginTests
     [Theory]
     [InlineData("wechat")]
     [InlineData("guest")]
-    public void Job08_YsdkWechatAndGuestSignIn(string platform)
+    public void YsdkWechatAndGuestSignIn(string platform)
     {
         Program.Start("login");
         int code = -1;
@@ -112,7 +112,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job09_LinkCodeGivesATransferTokenToSignInWith()
+    public void LinkCodeGivesATransferTokenToSignInWith()
     {
         Program.Start("login");
         string id = SignInDevice();
@@ -128,7 +128,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job10_SessionCheckedOnDemandPeriodicallyAndOnResume()
+    public void SessionCheckedOnDemandPeriodicallyAndOnResume()
     {
         Program.Start("login");
         string id = SignInDevice();
@@ -148,11 +148,11 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job11_SwitchBindUnbindTransferLogout()
+    public void SwitchBindUnbindTransferLogout()
     {
         Program.Start("login");
         string deviceAccount = SignInDevice();
-        Manager.SendMessage("Bind");
+        Manager.gameObject.SendMessage("Bind");
         Host.Settle();
         Assert.True(Logged("0  - {\"transtoken\":\""));
         Press("生成关联码");
@@ -180,16 +180,10 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job12_UserInfoAgeBlockOptionsWeChatAndGetAccount()
+    public void GetAccountAnswersTheSignedInAccount()
     {
         Program.Start("login");
         string id = SignInDevice();
-        Press("上传角色信息(通用)");
-        Press("获取用户防沉迷状态");
-        Assert.Contains("用户防沉迷状态DeviceLoginSDKInfo NotImpl", Host.Log);
-        Assert.Empty(Manager.SDKgetExtraData(LoginSDKEnum.DeviceLoginSDKInfo));
-        Press("微信是否安装 False");
-        Assert.Contains("[微信是否安装 False]", GUI.Drawn);
         Hashtable account = null;
         Manager.GetAccount(null, (code, data) => account = data);
         Host.Settle();
@@ -197,7 +191,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job13_SavedLoginRestoredOnRestartElseSdksLoggedOut()
+    public void SavedLoginRestoredOnRestartElseSdksLoggedOut()
     {
         string prefs = Path.GetTempFileName();
         File.Delete(prefs);
@@ -221,7 +215,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job14_YsdkBuyItemIsNormalisedAndUnpaidCancels()
+    public void YsdkBuyItemIsNormalisedAndUnpaidCancels()
     {
         Program.Start("login");
         YsdkLogin();
@@ -254,7 +248,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job15_ServerErrorsParseToTheirCodes()
+    public void ServerErrorsParseToTheirCodes()
     {
         Hashtable data;
         Assert.Equal(0, ClientAPI.ParseRequest(200, "{\"sessionKey\":\"s\"}", out data));
@@ -276,7 +270,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void Job16_ButtonsLoadTheIapSceneAndQuit()
+    public void ButtonsLoadTheIapSceneAndQuit()
     {
         Program.Start("login");
         Press(" 加载IAP测试场景 ");

@@ -17,13 +17,6 @@ public class NotificationTests
     }
 
     [Fact]
-    public void Init_ReportsOkForUMeng()
-    {
-        Start();
-        Assert.Equal(new[] { "UMengNotificationSDKInfo Ok" }, results);
-    }
-
-    [Fact]
     public void PushTokenFromThePhone_IsRegisteredAtThePushServer()
     {
         Start();

@@ -58,8 +58,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
 
-        public static bool HasScene(string name) { return sceneBuilders.ContainsKey(name); }
-
         /// <summary>Loads a scene: objects not kept across loads are destroyed, then its builder runs.</summary>
         public static void LoadScene(string name, bool additive)
         {
@@ -160,11 +158,7 @@ namespace UnityEngine
             {
                 if (!mb.gameObject.activeInHierarchy && nowActive) continue;
                 if (nowActive) { if (!mb.awoken) Awaken(mb); else if (mb.enabled) CallMessage(mb, "OnEnable"); }
-                else
-                {
-                    if (mb.awoken && mb.enabled) CallMessage(mb, "OnDisable");
-                    StopCoroutines(mb);
-                }
+                else StopCoroutines(mb);
             }
         }
 
@@ -183,9 +177,7 @@ namespace UnityEngine
             if (m == null) return null;
             try
             {
-                object result = m.Invoke(mb, args);
-                if (result is IEnumerator routine) StartCoroutine(mb, routine);
-                return result;
+                return m.Invoke(mb, args);
             }
             catch (TargetInvocationException e)
             {
@@ -212,8 +204,6 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb)
                 {
-                    if (mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy) CallMessage(mb, "OnDisable");
-                    if (mb.awoken) CallMessage(mb, "OnDestroy");
                     StopCoroutines(mb);
                     CancelInvoke(mb, null);
                 }
@@ -259,8 +249,6 @@ namespace UnityEngine
             switch (wait)
             {
                 case float until: return Time.time >= until - 0.0001f;
-                case Coroutine inner: return inner.done;
-                case AsyncOperation op: return op.isDone;
                 default: return true;
             }
         }
@@ -268,26 +256,18 @@ namespace UnityEngine
         /// <summary>Runs the coroutine to its next yield; false once it has ended.</summary>
         static bool Advance(Coroutine co)
         {
-            while (co.stack.Count > 0)
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch (Exception e)
             {
-                IEnumerator top = co.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e)
-                {
-                    Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-                    co.done = true;
-                    return false;
-                }
-                if (!more) { co.stack.Pop(); continue; }
-                object y = top.Current;
-                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
-                co.frame = Time.frameCount;
-                co.waitingOn = y is WaitForSeconds w ? (object)(Time.time + w.seconds) : y;
-                return true;
+                Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+                more = false;
             }
-            co.done = true;
-            return false;
+            if (!more) { co.done = true; return false; }
+            object y = co.routine.Current;
+            co.frame = Time.frameCount;
+            co.waitingOn = y is WaitForSeconds w ? (object)(Time.time + w.seconds) : y;
+            return true;
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float time)

@@ -72,8 +72,6 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 
         public override int GetHashCode() { return base.GetHashCode(); }
-
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
     }
 
     public sealed partial class GameObject : Object
@@ -83,8 +81,6 @@ namespace UnityEngine
         bool active = true;
 
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] types)
         {
@@ -97,7 +93,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {
@@ -242,18 +237,12 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return gameObjectRef; } }
         public Transform transform { get { return gameObjectRef.transform; } }
-        public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
         public override string name { get { return gameObjectRef?.name ?? base.name; } set { base.name = value; } }
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObjectRef.SendMessage(methodName, value, options);
-        }
     }
 
     public partial class Transform : Component
@@ -282,12 +271,6 @@ namespace UnityEngine
             newParent?.children.Add(this);
             if (worldPositionStays) position = world;
         }
-
-        public Transform Find(string n)
-        {
-            foreach (Transform child in children) if (child.name == n) return child;
-            return null;
-        }
     }
 
     public partial class Behaviour : Component
@@ -315,16 +298,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
         /// <summary>Calls the method of that name after <paramref name="time"/> seconds.</summary>
         public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
-
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
     }
@@ -332,7 +307,7 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal readonly IEnumerator routine;
         internal object waitingOn;
         internal bool done, stopped;
         internal int frame;
@@ -340,7 +315,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            stack.Push(routine);
+            this.routine = routine;
         }
     }
 

@@ -56,7 +56,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public static class Screen
@@ -110,8 +109,6 @@ namespace UnityEngine
     {
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-        public static Object Load(string path) { return Load(path, typeof(TextAsset)); }
-
         public static Object Load(string path, Type type)
         {
             string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
@@ -133,8 +130,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Host.LoadScene(sceneName, false); }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Host.LoadScene(sceneName, mode == LoadSceneMode.Additive); }
 
         /// <summary>The scene is built at the next frame, then the operation is done.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
