@@ -33,7 +33,7 @@ namespace Example
         public override void Build()
         {
             if (server != null) server.Dispose();
-            server = new PurchaseServer(0);
+            server = new PurchaseServer();
             IAPManager.instance.iapurl = server.Url;
             foreach (IAPSDKInfo info in IAPManager.instance.GetCurrentSDKInfos())
                 if (info.IsActive) StoreBilling.Install(info.GetType().GetCustomAttribute<PELTAROAndroidSDKAttribute>().EntryClass);

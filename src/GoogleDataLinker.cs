@@ -156,7 +156,7 @@ public class GoogleDataLinker : TSRootBehaviour<GoogleDataLinker>
 		foreach (string line in asset.text.Split('\n'))
 		{
 			string row = line.TrimEnd('\r');
-			if (row.Trim().Length > 0 && !row.StartsWith("#"))
+			if (row.Trim().Length > 0)
 				rows.Add(row.Split('\t'));
 		}
 		return rows;

@@ -117,10 +117,7 @@ namespace PELTARO
 
 		public void QueryUnprocessedPurchase(Action<string, string, List<IAPDeal>> callback)
 		{
-			ServerCall("list", new JObject(), (result, ret) =>
-			{
-				callback(result, ServiceHelper.UserID, Deals(ret, "unprocessed"));
-			});
+			QueryAllPurchase((result, userId, unprocessed, processed) => callback(result, userId, unprocessed));
 		}
 
 		/// <summary>

@@ -27,7 +27,6 @@ namespace DG.Tweening
         {
             this.duration = duration;
             this.apply = apply;
-            DOTween.Play(this);
         }
 
         internal override void Goto(float time) { apply(duration <= 0f ? 1f : Mathf.Clamp01(time / duration)); }
@@ -40,7 +39,6 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            DOTween.playing.Remove(t);
             items.Add((duration, t, null));
             duration += t.duration;
             return this;
@@ -131,7 +129,6 @@ namespace DG.Tweening
                 angle += 180f + UnityEngine.Random.Range(-randomness, randomness);
                 float size = strength * (fadeOut ? 1f - p : 1f);
                 Vector3 offset = new Vector3((float)Math.Cos(angle * Mathf.PI / 180f), (float)Math.Sin(angle * Mathf.PI / 180f)) * size;
-                if (snapping) offset = new Vector3((float)Math.Round(offset.x), (float)Math.Round(offset.y));
                 target.localPosition = start + offset;
             });
         }

@@ -14,16 +14,16 @@ namespace HTTP
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
 
-        public string method;
-        public Uri uri;
-        public byte[] bytes;
+        readonly string method;
+        readonly Uri uri;
+        readonly byte[] bytes;
         /// <summary>Seconds before the request gives up.</summary>
-        public float timeout = 30f;
+        public float timeout;
         public Response response;
         public Exception exception;
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
-        public Request(string method, string uri, byte[] bytes = null)
+        public Request(string method, string uri, byte[] bytes)
         {
             this.method = method;
             this.uri = new Uri(uri);
@@ -44,9 +44,7 @@ namespace HTTP
                     using (CancellationTokenSource cancel = new CancellationTokenSource(TimeSpan.FromSeconds(timeout)))
                     {
                         if (bytes != null && bytes.Length > 0) message.Content = new ByteArrayContent(bytes);
-                        foreach (KeyValuePair<string, string> h in headers)
-                            if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value) && message.Content != null)
-                                message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                        foreach (KeyValuePair<string, string> h in headers) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
                         using (HttpResponseMessage answer = await client.SendAsync(message, cancel.Token))
                             response = new Response((int)answer.StatusCode, await answer.Content.ReadAsByteArrayAsync());
                     }

@@ -4,12 +4,9 @@
 // the tests can reach); a paid purchase gets a new transaction id and is kept for restore.
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-
-[assembly: InternalsVisibleTo("Tests")]
 
 namespace Phone
 {
@@ -48,8 +45,7 @@ namespace Phone
 
         static void Answer(string method, JObject json)
         {
-            string to = receiver;
-            Host.Post(() => GameObject.Find(to).SendMessage(method, json.ToString(Formatting.None)));
+            Host.UnitySendMessage(receiver, method, json.ToString(Formatting.None));
         }
     }
 }

@@ -21,11 +21,11 @@ namespace Phone
         static readonly HashSet<string> paid = new HashSet<string>();
         const string RecordKey = "YSDK-phone-login-record";
 
-        // The phone's login record, kept on the phone (here with the player's preferences) across starts.
-        static Dictionary<string, object> record
+        // The phone's login record as JSON ("" when none), kept on the phone (here with the player's preferences) across starts.
+        static string record
         {
-            get { string json = PlayerPrefs.GetString(RecordKey, ""); return json == "" ? null : JsonConvert.DeserializeObject<Dictionary<string, object>>(json); }
-            set { PlayerPrefs.SetString(RecordKey, value == null ? "" : JsonConvert.SerializeObject(value)); }
+            get { return PlayerPrefs.GetString(RecordKey, ""); }
+            set { PlayerPrefs.SetString(RecordKey, value); }
         }
 
         /// <summary>The player cancels the next login.</summary>
@@ -41,8 +41,8 @@ namespace Phone
             AccountServer.Verifiers["ysdk"] = Verify;
             Host.OnPhone("com.unity3d.player.UnityPlayer.currentActivity", a => new AndroidJavaObject(Activity));
             Host.OnPhone(Activity + ".StartLogin", a => { StartLogin((string)a[0]); return null; });
-            Host.OnPhone(Activity + ".GetLoginRecord", a => JsonConvert.SerializeObject(record ?? new Dictionary<string, object> { { "ret", 1 } }));
-            Host.OnPhone(Activity + ".LogOut", a => { record = null; return null; });
+            Host.OnPhone(Activity + ".GetLoginRecord", a => record == "" ? "{\"ret\":1}" : record);
+            Host.OnPhone(Activity + ".LogOut", a => { record = ""; return null; });
             Host.OnPhone(Activity + ".callBuyGoodsWithClient", a => { Buy(a); return null; });
         }
 
@@ -70,7 +70,7 @@ namespace Phone
             Dictionary<string, object> login = new Dictionary<string, object> { { "ret", 0 }, { "open_id", openId }, { "platform", code } };
             if (code == 1) login["token_qq_access"] = token;
             if (code == 2) login["token_wx_access"] = token;
-            record = login;
+            record = JsonConvert.SerializeObject(login);
             Send("onLoginRet", new JObject { { "flag", 0 }, { "platform", code }, { "open_id", openId } });
         }
 
@@ -91,18 +91,12 @@ namespace Phone
         {
             LastPurchase = args;
             string itemId = (string)args[1];
-            Send(paid.Remove(itemId) ? "BuyItemSuccess" : record == null ? "BuyItemFailed" : "BuyItemCancel", null);
+            Send(paid.Remove(itemId) ? "BuyItemSuccess" : record == "" ? "BuyItemFailed" : "BuyItemCancel", null);
         }
 
         static void Send(string method, JObject json)
         {
-            Host.Post(() =>
-            {
-                GameObject receiver = GameObject.Find(Receiver);
-                if (receiver == null) Debug.Log("[phone] no " + Receiver + " for " + method);
-                else if (json == null) receiver.SendMessage(method);
-                else receiver.SendMessage(method, json.ToString(Formatting.None));
-            });
+            Host.UnitySendMessage(Receiver, method, json == null ? "" : json.ToString(Formatting.None));
         }
     }
 }

@@ -43,9 +43,9 @@ namespace Services
         static AccountServer shared;
 
         /// <summary>One server for the whole run, started on a free port at first use.</summary>
-        public static AccountServer Shared { get { return shared ?? (shared = new AccountServer(0)); } }
+        public static AccountServer Shared { get { return shared ?? (shared = new AccountServer()); } }
 
-        public AccountServer(int port) : base(port)
+        AccountServer()
         {
             Url = Root + "/api/";
         }

@@ -1,5 +1,5 @@
-// Base of the service stand-ins (not a real service): an HTTP server on 127.0.0.1 only, at the given
-// port (0 = any free one), handing each request's method, path, headers and body to the stand-in and
+// Base of the service stand-ins (not a real service): an HTTP server on 127.0.0.1 only, at a free
+// port, handing each request's method, path, headers and body to the stand-in and
 // writing back its JSON answer.
 using System;
 using System.IO;
@@ -16,15 +16,12 @@ namespace Services
         /// <summary>http://127.0.0.1:port</summary>
         protected readonly string Root;
 
-        protected LocalServer(int port)
+        protected LocalServer()
         {
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             Root = "http://127.0.0.1:" + port;
             listener.Prefixes.Add(Root + "/");
             listener.Start();

@@ -28,7 +28,7 @@ namespace Services
         public readonly string Url;
 
         /// <summary>Listens on this port of 127.0.0.1 (0: any free one).</summary>
-        public PurchaseServer(int port) : base(port)
+        public PurchaseServer()
         {
             Url = Root;
         }

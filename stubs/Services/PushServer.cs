@@ -18,7 +18,7 @@ namespace Services
         public readonly string Url;
 
         /// <summary>Starts listening on 127.0.0.1 at that port (0 = any free port).</summary>
-        public PushServer(int port = 0) : base(port)
+        public PushServer()
         {
             Url = Root;
         }

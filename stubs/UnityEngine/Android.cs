@@ -31,9 +31,7 @@ namespace UnityEngine
         /// <summary>A static field of the Java class, as an object of the class the phone names for it.</summary>
         public FieldType GetStatic<FieldType>(string fieldName)
         {
-            object value = Host.CallPhone(className, fieldName, new object[0]);
-            if (value == null && typeof(FieldType) == typeof(AndroidJavaObject)) value = new AndroidJavaObject(fieldName);
-            return (FieldType)value;
+            return (FieldType)Host.CallPhone(className, fieldName, new object[0]);
         }
 
         public void Dispose() { }
@@ -50,6 +48,17 @@ namespace UnityEngine
 
         /// <summary>Answers calls to the Java method "class.method" (a runnable passed to a call is run by the caller's handler).</summary>
         public static void OnPhone(string classAndMethod, Func<object[], object> handler) { phone[classAndMethod] = handler; }
+
+        /// <summary>The phone calls a method of the named object at the next frame, as UnitySendMessage does.</summary>
+        public static void UnitySendMessage(string objectName, string method, string message)
+        {
+            Post(() =>
+            {
+                GameObject receiver = GameObject.Find(objectName);
+                if (receiver == null) Debug.Log("[phone] no " + objectName + " for " + method);
+                else receiver.SendMessage(method, message);
+            });
+        }
 
         internal static object CallPhone(string className, string method, object[] args)
         {

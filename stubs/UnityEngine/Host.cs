@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
-        static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
+        static readonly List<Object> toDestroy = new List<Object>();
         static readonly ConcurrentQueue<Action> mainThread = new ConcurrentQueue<Action>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static int pending;
@@ -124,8 +124,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Live()) if (mb.started && mb.isActiveAndEnabled) CallMessage(mb, "OnGUI");
             GUI.EndFrame();
             RunCoroutines(true);
-            foreach ((Object obj, float at) in toDestroy.ToArray())
-                if (at <= Time.time) { toDestroy.Remove((obj, at)); DestroyNow(obj); }
+            foreach (Object obj in toDestroy.ToArray()) { toDestroy.Remove(obj); DestroyNow(obj); }
         }
 
         /// <summary>The player sends the app to the background and back: every active script gets OnApplicationPause.</summary>
@@ -165,7 +164,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>Calls a Unity message method (Awake, Start, Update, OnGUI...) if the script declares one.</summary>
-        public static object CallMessage(MonoBehaviour mb, string name, params object[] args)
+        internal static void CallMessage(MonoBehaviour mb, string name, params object[] args)
         {
             if (!messageCache.TryGetValue((mb.GetType(), name), out MethodInfo m))
             {
@@ -174,19 +173,15 @@ namespace UnityEngine
                         args.Select(a => a.GetType()).ToArray(), null);
                 messageCache[(mb.GetType(), name)] = m;
             }
-            if (m == null) return null;
-            try
-            {
-                return m.Invoke(mb, args);
-            }
+            if (m == null) return;
+            try { m.Invoke(mb, args); }
             catch (TargetInvocationException e)
             {
                 Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
-                return null;
             }
         }
 
-        internal static void ScheduleDestroy(Object obj, float t) { toDestroy.Add((obj, Time.time + t)); }
+        internal static void ScheduleDestroy(Object obj) { toDestroy.Add(obj); }
 
         static void DestroyNow(Object obj)
         {
@@ -240,7 +235,6 @@ namespace UnityEngine
 
         static void Finish(Coroutine co)
         {
-            co.done = true;
             coroutines.Remove(co);
         }
 
@@ -263,7 +257,7 @@ namespace UnityEngine
                 Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
                 more = false;
             }
-            if (!more) { co.done = true; return false; }
+            if (!more) return false;
             object y = co.routine.Current;
             co.frame = Time.frameCount;
             co.waitingOn = y is WaitForSeconds w ? (object)(Time.time + w.seconds) : y;

@@ -16,47 +16,28 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
-            if (!(obj is null)) Host.ScheduleDestroy(obj, t);
+            if (!(obj is null)) Host.ScheduleDestroy(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target)
+        public static void DontDestroyOnLoad(GameObject target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+            target.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Component
         {
             foreach (GameObject go in Host.Objects)
             {
                 if (!go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) return go;
                 foreach (Component c in go.components)
-                    if (type.IsInstanceOfType(c) && c) return c;
+                    if (c is T found && c) return found;
             }
             return null;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            if (original is GameObject go) return go.Clone(null);
-            if (original is Component c) return c.gameObject.Clone(null).GetComponent(c.GetType());
-            throw new ArgumentException("Instantiate takes a GameObject or a Component");
-        }
+        public static GameObject Instantiate(GameObject original) { return original.Clone(null); }
 
         public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
 
@@ -252,7 +233,7 @@ namespace UnityEngine
 
         public Vector3 localPosition;
 
-        public Transform parent { get { return parentRef; } set { SetParent(value); } }
+        public Transform parent { get { return parentRef; } }
         public Transform root { get { return parentRef == null ? this : parentRef.root; } }
 
         public Vector3 position
@@ -261,15 +242,13 @@ namespace UnityEngine
             set { localPosition = parentRef == null ? value : value - parentRef.position; }
         }
 
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        public void SetParent(Transform newParent)
         {
             Vector3 world = position;
             parentRef?.children.Remove(this);
             parentRef = newParent;
             newParent?.children.Add(this);
-            if (worldPositionStays) position = world;
+            position = world;
         }
     }
 
@@ -309,7 +288,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal object waitingOn;
-        internal bool done, stopped;
+        internal bool stopped;
         internal int frame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)

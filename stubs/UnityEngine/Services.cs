@@ -107,17 +107,12 @@ namespace UnityEngine
     /// <summary>Reads the files the project ships under src/Resources, copied beside the program.</summary>
     public static class Resources
     {
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-        public static Object Load(string path, Type type)
+        public static T Load<T>(string path) where T : TextAsset
         {
             string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
             if (!Directory.Exists(dir)) return null;
             foreach (string f in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
-            {
-                if (type == typeof(TextAsset) || type == typeof(Object))
-                    return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(f) };
-            }
+                return (T)new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(f) };
             return null;
         }
     }
