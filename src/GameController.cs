@@ -485,7 +485,7 @@ public class GameController : TSRootBehaviour<GameController>
 		
 		while (!asyncRoom.isDone)
 		{
-			waitTime -= Time.fixedDeltaTime;
+			waitTime -= Time.deltaTime;
 			yield return null;
 		}
 

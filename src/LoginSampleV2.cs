@@ -317,9 +317,9 @@ public class LoginSampleV2 : MonoBehaviour
 
         DrawButton("上传角色信息UCOL", delegate ()
         {
-            System.TimeSpan ts = System.DateTime.Now - new System.DateTime(1970, 1, 1);
+            System.TimeSpan ts = System.DateTime.UtcNow - new System.DateTime(1970, 1, 1);
             System.Collections.Hashtable args = new System.Collections.Hashtable();
-            args.Add("USER_LONG_ROLE_CTIME", ts.Ticks);
+            args.Add("USER_LONG_ROLE_CTIME", (long)ts.TotalSeconds);
             args.Add("USER_STR_ROLE_ID", "PELTARO_TEST_ID_001");
             args.Add("USER_STR_ROLE_NAME", "PELTAROTestUser");
             args.Add("USER_LONG_ROLE_LEVEL", 11);
@@ -330,9 +330,9 @@ public class LoginSampleV2 : MonoBehaviour
 
         DrawButton("上传角色信息(通用)", delegate ()
         {
-            System.TimeSpan ts = System.DateTime.Now - new System.DateTime(1970, 1, 1);
+            System.TimeSpan ts = System.DateTime.UtcNow - new System.DateTime(1970, 1, 1);
             System.Collections.Hashtable args = new System.Collections.Hashtable();
-            args.Add("USER_LONG_ROLE_CTIME", ts.Ticks);
+            args.Add("USER_LONG_ROLE_CTIME", (long)ts.TotalSeconds);
             args.Add("USER_STR_ROLE_ID", "PELTARO_TEST_ID_001");
             args.Add("USER_STR_ROLE_NAME", "PELTAROTestUser");
             args.Add("USER_LONG_ROLE_LEVEL", 11);

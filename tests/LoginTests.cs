@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Example;
 using Newtonsoft.Json;
 using PELTARO;
@@ -64,13 +65,21 @@ public class LoginTests
         Assert.Contains("[SDK:YsdkLoginSDKInfo]", GUI.Drawn);
         Press("SDK:YsdkLoginSDKInfo");
         Assert.Contains("[SDK:DeviceLoginSDKInfo]", GUI.Drawn);
+        // A game that starts sign-in itself hears each SDK's init result.
+        Program.Start("cutscene");
+        string inits = "";
+        LoginManager.instance.InitWithSDK((info, result, data) => inits += info.Name + ":" + result + " ");
+        Host.Settle();
+        Assert.Contains("DeviceLoginSDKInfo:Ok", inits);
     }
 
     [Fact]
     public void DeviceSignInShowsAndSavesTheAccount()
     {
         Program.Start("login");
+        Assert.False(Manager.GetLoginData().IsSDKauthed(LoginSDKEnum.DeviceLoginSDKInfo));
         string id = SignInDevice();
+        Assert.True(Manager.GetLoginData().IsSDKauthed(LoginSDKEnum.DeviceLoginSDKInfo));
         Assert.Equal(id, Shown("UserId:"));
         Assert.Equal(ClientAPI.SESSION, Shown("Session:"));
         Assert.Equal(ClientAPI.SESSION, PlayerPrefs.GetString("PELTARO-LOGIN-DATAPREFIX-X-API-SESSION"));
@@ -91,6 +100,9 @@ public class LoginTests
         Press("使用第三方登录YsdkLoginSDKInfo");
         Assert.True(Manager.IsLogined());
         Assert.Contains(Manager.GetLoginData().auths, a => a.type == "ysdk" && a.id == (string)token["id"]);
+        // Only the sample screen's own report prints the tokens; the sign-in request keeps them out of the log.
+        string openkey = (string)JsonConvert.DeserializeObject<Hashtable>((string)token["token"])["openkey"];
+        Assert.DoesNotContain(Host.Log, l => l.Contains(openkey) && !l.StartsWith("[Login]"));
     }
 
     [Theory]
@@ -134,6 +146,10 @@ public class LoginTests
         string id = SignInDevice();
         Press("验证当前Session");
         Assert.Contains("[Session Status]  info:0  session:" + id, Host.Log);
+        Host.Pause(true);
+        Host.Pause(false);
+        Host.Settle();
+        Assert.False(Logged("[Auto SessionStatus]"));
         AccountServer.Shared.ExpireSessions();
         Host.Wait(61f);
         Host.Settle();
@@ -145,6 +161,14 @@ public class LoginTests
         Assert.True(Logged("[Auto SessionStatus]1002"));
         Press("验证当前Session");
         Assert.Contains("[Session Status]  info:1002  session:" + id, Host.Log);
+        LoginManager.LoginSDKDel handler = (c, info, data) => { };
+        Manager.OnSessionInvalid += handler;
+        Manager.OnSessionInvalid -= handler;
+        Host.Log.Clear();
+        Host.Pause(true);
+        Host.Pause(false);
+        Host.Settle();
+        Assert.True(Logged("on session invalid:1002"));
     }
 
     [Fact]
@@ -304,6 +328,14 @@ public class LoginTests
         Press("使用第三方登录YsdkLoginSDKInfo");
         Assert.Contains("8101 bad token - null", Host.Log);
         Assert.False(Manager.IsLogined());
+        // The messaging app's auth code is refused at presign: the login is answered, the code not logged.
+        WeChatLoginSDKInfo wechat = new WeChatLoginSDKInfo();
+        ResultEnum? result = null;
+        wechat.Login(null, (info, r, data) => result = r);
+        typeof(WeChatLoginSDKInfo).GetMethod("onWeChatAuthResp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wechat, new object[] { true, "wxcode42" });
+        Host.Settle();
+        Assert.Equal(ResultEnum.Failed, result);
+        Assert.DoesNotContain(Host.Log, l => l.Contains("wxcode42"));
     }
 
     [Fact]

@@ -52,7 +52,7 @@ namespace PELTARO
             }
 
             string msg = JsonConvert.SerializeObject(ht);
-            Debug.Log("signin post:" + msg);
+            Debug.Log("signin post:" + type);
             ClientAPI.HttpPost(this, "signin", msg, (int code, Dictionary<string , string > info, Hashtable ret) => 
             {
                 Hashtable respHt = ret;
@@ -116,7 +116,7 @@ namespace PELTARO
             ht.Add("auth", auth);
 
             string msg = JsonConvert.SerializeObject(ht);
-            Debug.Log("presign post:" + msg);
+            Debug.Log("presign post:" + type);
             ClientAPI.HttpPost(this, "presignin", msg, (int code, Dictionary<string, string> info, Hashtable ret) => 
             {
                 Hashtable respHt = ret;

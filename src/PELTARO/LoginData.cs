@@ -23,7 +23,7 @@ namespace PELTARO
         
         private const string DATA_KEY = "_CISLOGINACCOUNT";
 		
-		public List<AuthData> auths;
+		public List<AuthData> auths = new List<AuthData>();
 		
 		public string userId;
 		
@@ -108,9 +108,7 @@ namespace PELTARO
 			string datastring = LoginManager.GetDataString(KEY_LOGINDATA, string.Empty);
 			if (string.IsNullOrEmpty(datastring))
 			{
-				// With nothing stored, an empty LoginData is returned; its auths list is null, and
-				// IsSDKauthed, GetSDKauthUserId, GetAllAuthedSDKType and HasNoBindingInfo all read
-				// auths without a null check.
+				// With nothing stored, an empty LoginData is returned, with no auths.
 				return new LoginData();
 			}
 			LoginData ld = JsonConvert.DeserializeObject<LoginData>(datastring);

@@ -178,23 +178,23 @@ namespace PELTARO
 		/// </summary>
 		public  event LoginSDKDel OnLogin {
 			add { m_onlogin = value;}
-			remove { m_onlogin -=value;}
+			remove { m_onlogin = m_onlogin - value ?? ((p0,p1,p2) => {});}
 		}
 		public  event LoginSDKDel OnSignin {
 			add { m_onsignin = value;}
-			remove { m_onsignin -=value;}
+			remove { m_onsignin = m_onsignin - value ?? ((p0,p1,p2) => {});}
 		}
 		public  event LoginSDKDel OnBind {
 			add { m_onbind = value;}
-			remove { m_onbind -=value;}
+			remove { m_onbind = m_onbind - value ?? ((p0,p1,p2) => {});}
 		}
 		public  event LoginSDKDel OnUnBind {
 			add { m_onunbind = value;}
-			remove { m_onunbind -=value;}
+			remove { m_onunbind = m_onunbind - value ?? ((p0,p1,p2) => {});}
 		}
 		public  event LoginSDKDel OnSessionInvalid {
 			add { m_onsessioninvalid = value;}
-			remove { m_onsessioninvalid -=value;}
+			remove { m_onsessioninvalid = m_onsessioninvalid - value ?? ((p0,p1,p2) => {});}
 		}
 		/// <summary>
 		/// Marked obsolete as an error, so any use of this event fails to compile.
@@ -202,15 +202,15 @@ namespace PELTARO
 		[Obsolete("Login API V1弃用接口", true)]
 		public  event LoginSDKDel OnBindOrTransfer {
 			add { m_onbindortransfer=value; }
-			remove { m_onbindortransfer-=value; }
+			remove { m_onbindortransfer = m_onbindortransfer - value ?? ((p0,p1,p2) => {});}
 		}
 		public  event LoginSDKDel OnTransfer {
 			add { m_ontransfer=value; }
-			remove { m_ontransfer-=value; }
+			remove { m_ontransfer = m_ontransfer - value ?? ((p0,p1,p2) => {});}
 		}
 		public  event LoginSDKDel OnSwitch {
 			add { m_onswitch = value;}
-			remove { m_onswitch -=value;}
+			remove { m_onswitch = m_onswitch - value ?? ((p0,p1,p2) => {});}
 		}
 		
 		public LoginSDKCallback OnSDKmessage = (p0,p1,p2,p3) => {};
@@ -287,7 +287,7 @@ namespace PELTARO
 		}
 		
 		/// <summary>
-		/// Initialises only the prefetched active SDKs for Android and discards their init results.
+		/// Initialises only the prefetched active SDKs for Android; their init results go to the callback.
 		/// </summary>
 		public void InitWithSDK(Action<LoginSDKInfo, ResultEnum, Hashtable> callback = null)
 		{
@@ -301,7 +301,7 @@ namespace PELTARO
 
 			var prefetch = new HashSet<LoginSDKEnum>( PreFetchSDKInfoEnum );
 			Init(sdks:prefetch);
-			InitSDKs (prefetch, (LoginSDKInfo info, ResultEnum ret, Hashtable data) => { });
+			InitSDKs (prefetch, callback ?? ((LoginSDKInfo info, ResultEnum ret, Hashtable data) => { }));
 			_Init();
 			m_inited = true;
 		}
@@ -317,7 +317,8 @@ namespace PELTARO
 			if (!pause && SingletonMonoBehaviourClass<LoginManager>.instance.IsLogined())
 			{
 				CheckSession (new Action<int, string> ((int info,string data) => {
-					m_onsessioninvalid(info ,SingletonMonoBehaviourClass<LoginManager>.instance.AccountID, null);
+					if (info != 0)
+						m_onsessioninvalid(info ,SingletonMonoBehaviourClass<LoginManager>.instance.AccountID, null);
 				}));			
 			}
 		}

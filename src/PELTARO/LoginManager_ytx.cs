@@ -30,7 +30,7 @@ namespace PELTARO {
 
 		/// <summary>
 		/// Switches account without calling the SDK login; the tokens table must hold a JSON string
-		/// under KEY_TOKEN with an "id" field, or parsing throws.
+		/// under KEY_TOKEN with an "id" field.
 		/// </summary>
 		private IEnumerator _Switch(LoginSDKInfo sdkinfo, Hashtable tokens)
 		{
@@ -49,13 +49,22 @@ namespace PELTARO {
 			//这里跳过了SDK的调用
 
 			
-			var token = tokens [KEY_TOKEN] as string;
-			// Unlike _SignIn there is no try/catch, so malformed JSON or a missing token ends the
-			// coroutine with an exception and no OnSwitch callback.
-			var data = JsonConvert.DeserializeObject<Hashtable>(token);
-			var key = data [KEY_ID] as string;
-			var secret = data.ContainsKey (KEY_TOKEN) ?  data [KEY_TOKEN] as string : String.Empty;
-			var payload = data.ContainsKey (KEY_PROVIDER) ? data [KEY_PROVIDER] as string : String.Empty;
+			string key, secret, payload;
+			try
+			{
+				var token = tokens [KEY_TOKEN] as string;
+				var data = JsonConvert.DeserializeObject<Hashtable>(token);
+				key = data [KEY_ID] as string;
+				secret = data.ContainsKey (KEY_TOKEN) ?  data [KEY_TOKEN] as string : String.Empty;
+				payload = data.ContainsKey (KEY_PROVIDER) ? data [KEY_PROVIDER] as string : String.Empty;
+			}
+			catch (Exception)
+			{
+				// As in _SignIn, malformed JSON or a missing token answers 8101.
+				RetErr e = new RetErr(8101);
+				m_onswitch(e.Code, e.Msg, null);
+				yield break;
+			}
 
 			
 			ClientProtocol.Instance.API_Signin(sdkinfo.GetPTYPE(null), 
@@ -428,16 +437,25 @@ namespace PELTARO {
 			}
 			
 			// Keys are read without ContainsKey checks, so a token without "id" or "token" passes
-			// null to the server call.
-			var token = tokens[KEY_TOKEN] as string;
-			var data = JsonConvert.DeserializeObject<Hashtable>(token);
-			var key = data[KEY_ID] as string;
-			var secret = data[KEY_TOKEN] as string;
-			
+			// null to the server call; malformed JSON or a missing token answers 8101.
+			string key, secret;
 			string payload = null;
-			if (data.ContainsKey(KEY_PROVIDER))
+			try
 			{
-				payload = (string)data[KEY_PROVIDER];
+				var token = tokens[KEY_TOKEN] as string;
+				var data = JsonConvert.DeserializeObject<Hashtable>(token);
+				key = data[KEY_ID] as string;
+				secret = data[KEY_TOKEN] as string;
+				if (data.ContainsKey(KEY_PROVIDER))
+				{
+					payload = (string)data[KEY_PROVIDER];
+				}
+			}
+			catch (Exception)
+			{
+				RetErr e = new RetErr(8101);
+				m_onbind(e.Code, e.Msg, null);
+				yield break;
 			}
 
 			ClientProtocol.Instance.API_Bindings(

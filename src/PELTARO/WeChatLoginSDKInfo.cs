@@ -64,7 +64,6 @@ namespace PELTARO
 				table.Add("code", m_wechat_code);
 				m_wechat_code = string.Empty;
 				var data = JsonConvert.SerializeObject(table);
-				// A nonzero retcode leaves the callback pending and unanswered.
 				ClientProtocol.Instance.API_Presignin(this.PTYPE, LoginManager.instance.DeviceID, string.Empty, data, delegate(int retcode, System.Collections.Generic.Dictionary<String, String> dicdata) {
 					if (retcode == 0) {
 						// A transtoken alone is enough for Ok; the userid is optional and, when
@@ -111,6 +110,11 @@ namespace PELTARO
 								}
 							}
 						}
+					}
+					else if(null != m_logincallback )
+					{
+						m_logincallback(this, ResultEnum.Failed, null);
+						m_logincallback = null;
 					}
 				}, null, null);
 			}
