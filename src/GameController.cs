@@ -42,7 +42,7 @@ public class GameController : TSRootBehaviour<GameController>
 	/// Starting value of the move-tutorial countdown. It equals tutorialMaxTime, so the counter
 	/// first shows 3 seconds.
 	/// </summary>
-	private float tutorialTouchStartTime = 3.0f;
+	private float tutorialTouchStartTime = tutorialMaxTime;
 	private const float tutorialMaxTime = 3.0f;
 
 	[HideInInspector]
