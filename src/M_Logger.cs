@@ -14,10 +14,8 @@ public static class M_Logger
 		// the text starts with a blank line.
 		if (M_Logger.UsingLog != null)
 		{
-			Text usingLog = M_Logger.UsingLog;
-			usingLog.text += "\n";
-			Text usingLog2 = M_Logger.UsingLog;
-			usingLog2.text += msg;
+			M_Logger.UsingLog.text += "\n";
+			M_Logger.UsingLog.text += msg;
 		}
 		Debug.Log(LOG_PREFIX + msg);
 	}
