@@ -304,9 +304,9 @@ namespace PELTARO
                     catch(Exception e)
                     {
                         Debug.LogError(e.Message + string.Empty + e.StackTrace);
-                        // If reading the response throws, 8000 is returned with the exception
-                        // message in the third argument.
-                        cb(8000, null, e.Message);
+                        // If reading the response throws, RetCodeMap.UNKNOWN is returned with the
+                        // exception message in the third argument.
+                        cb(RetCodeMap.UNKNOWN, null, e.Message);
                     }
                 }
                 else
@@ -361,7 +361,7 @@ namespace PELTARO
                     catch(Exception e)
                     {
                         Debug.LogError(e.Message + " " + e.StackTrace);
-                        cb(8000, null, e.Message);
+                        cb(RetCodeMap.UNKNOWN, null, e.Message);
                     }
                 }
                 else
