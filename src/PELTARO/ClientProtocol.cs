@@ -20,9 +20,9 @@ namespace PELTARO
             {
                 if (mInstance == null)
                 {
-                    GameObject getsMgr = new GameObject("ClientProtocol");
-                    DontDestroyOnLoad(getsMgr);
-                    mInstance = getsMgr.AddComponent<ClientProtocol>();                    
+                    GameObject obj = new GameObject("ClientProtocol");
+                    DontDestroyOnLoad(obj);
+                    mInstance = obj.AddComponent<ClientProtocol>();                    
                 }
                 return mInstance;
             }
@@ -246,18 +246,18 @@ namespace PELTARO
                 if (istranstoken)
                 {
                     Debug.Log("transtoken:" + transtoken);
-                    Dictionary<string, string> jects = new Dictionary<string, string>();
+                    Dictionary<string, string> retinfo = new Dictionary<string, string>();
                     // transtoken is empty, not null, when no auth came back, so an empty
                     // "transtoken" entry is still added.
                     if (transtoken != null) {
-                        jects.Add("transtoken", transtoken);
+                        retinfo.Add("transtoken", transtoken);
                     }
                     if (respAuth != null) {
-                        jects.Add("auth", JsonConvert.SerializeObject(respAuth));
+                        retinfo.Add("auth", JsonConvert.SerializeObject(respAuth));
                     }
                     if (code == 0)
                     {
-                        cb(code, jects);
+                        cb(code, retinfo);
                     }
                     else
                     {
@@ -268,10 +268,10 @@ namespace PELTARO
                 {
                     if (code == 0)
                     {
-                        Dictionary<string, string> jects = new Dictionary<string, string>();
+                        Dictionary<string, string> retinfo = new Dictionary<string, string>();
                         // respAuth can be null here, which serializes as "null".
-                        jects.Add("auth", JsonConvert.SerializeObject(respAuth));
-                        cb(code, jects);
+                        retinfo.Add("auth", JsonConvert.SerializeObject(respAuth));
+                        cb(code, retinfo);
                     }
                     else
                     {
