@@ -163,8 +163,7 @@ namespace PELTARO
         public static int GetUnixTime()
         {
             // Seconds since the Unix epoch in UTC, stored in an int.
-            int time_surround = (int)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
-            return time_surround;
+            return (int)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
         }
 
         /// <summary>
@@ -266,8 +265,7 @@ namespace PELTARO
 
             protected override string GetText()
             {
-                string str = System.Text.Encoding.UTF8.GetString(m_receivedData.ToArray());
-                return str;
+                return System.Text.Encoding.UTF8.GetString(m_receivedData.ToArray());
             }
         }
     }
