@@ -111,8 +111,7 @@ namespace PELTARO
 				// With nothing stored, an empty LoginData is returned, with no auths.
 				return new LoginData();
 			}
-			LoginData ld = JsonConvert.DeserializeObject<LoginData>(datastring);
-			return ld;
+			return JsonConvert.DeserializeObject<LoginData>(datastring);
 		}
 		
 		/// <summary>
