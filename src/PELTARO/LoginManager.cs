@@ -316,10 +316,10 @@ namespace PELTARO
 			// ID as the info string.
 			if (!pause && SingletonMonoBehaviourClass<LoginManager>.instance.IsLogined())
 			{
-				CheckSession (new Action<int, string> ((int info,string data) => {
-					if (info != 0)
-						m_onsessioninvalid(info ,SingletonMonoBehaviourClass<LoginManager>.instance.AccountID, null);
-				}));			
+				CheckSession ((int code,string info) => {
+					if (code != 0)
+						m_onsessioninvalid(code ,SingletonMonoBehaviourClass<LoginManager>.instance.AccountID, null);
+				});			
 			}
 		}
 		#endregion
