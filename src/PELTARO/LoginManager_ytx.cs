@@ -69,10 +69,10 @@ namespace PELTARO {
 			
 			ClientProtocol.Instance.API_Signin(sdkinfo.GetPTYPE(null), 
 			                                   this.DeviceID, key, secret,
-				(code,data2) => {
+				(code,data) => {
 					if (code == 0)
 					{
-						var s = data2["sessionKey"];
+						var s = data["sessionKey"];
 						// SetSession returns the previous session so it can be restored if
 						// fetching the new account fails, leaving the old login usable.
 						var last_session = ClientAPI.SetSession(s);
@@ -224,11 +224,11 @@ namespace PELTARO {
 				Debug.Log("signdata: "+data);
 				Debug.Log("provider: "+payload);
 			}
-			catch (Exception e2)
+			catch (Exception ex)
 			{
 				RetErr e = new RetErr(8101);
 				m_onsignin(e.Code, e.Msg,null);
-				Debug.Log(e2.Message + " " +e2.StackTrace);
+				Debug.Log(ex.Message + " " +ex.StackTrace);
 				yield break;
 			}
 
@@ -382,12 +382,12 @@ namespace PELTARO {
 			string ptype = null;
 			string pid = null;
 			// If several auths share the type, the last match wins.
-			foreach (var i in GetLoginData().auths)
+			foreach (var auth in GetLoginData().auths)
 			{
-				if (i.type == sdkinfo.GetPTYPE(null))
+				if (auth.type == sdkinfo.GetPTYPE(null))
 				{
-					ptype = i.type;
-					pid = i.id;
+					ptype = auth.type;
+					pid = auth.id;
 				}
 			}
 			// The SDK must already be bound to this account, otherwise code 8100.
