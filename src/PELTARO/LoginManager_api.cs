@@ -33,9 +33,9 @@ namespace PELTARO
 		public List<LoginSDKEnum> PreFetchSDKInfoEnum
 		{
 			get{
-				var ret = new List<LoginSDKInfo>(BaseManager<LoginManager, LoginSDKInfo,LoginSDKEnum>.PreFetchSDKInfos(PlatformEnum.Android) );
+				var infos = new List<LoginSDKInfo>(BaseManager<LoginManager, LoginSDKInfo,LoginSDKEnum>.PreFetchSDKInfos(PlatformEnum.Android) );
 				List<LoginSDKEnum> enumlist = new List<LoginSDKEnum>();
-				ret.ForEach(info=>{
+				infos.ForEach(info=>{
 					if(info.IsActive){
 										 
 						// Relies on each SDK info Name matching a LoginSDKEnum member name
