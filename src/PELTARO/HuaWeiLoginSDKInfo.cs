@@ -70,12 +70,10 @@ namespace PELTARO {
 		/// {"token":null,"id":null} after ClearSession.
 		/// </summary>
 		public override string GetToken(Hashtable data = null) {
-            var payload = m_payload;
             var obj = new Hashtable();
-            obj.Add("token", payload);
+            obj.Add("token", m_payload);
             obj.Add("id", AccountOnSDK);
-            var json = JsonConvert.SerializeObject(obj);
-            return json;
+            return JsonConvert.SerializeObject(obj);
         }
 
 		public override void Login(Hashtable data, Action<LoginSDKInfo, ResultEnum, Hashtable> cb) {

@@ -199,9 +199,7 @@ namespace PELTARO
 			retToken.Add("token", m_token);
 			retToken.Add("provider", m_platform);
 
-			var ret = JsonConvert.SerializeObject(retToken);
-
-			return ret;
+			return JsonConvert.SerializeObject(retToken);
 		}
 
 		public override void Login(Hashtable data, Action<LoginSDKInfo, ResultEnum, Hashtable> cb)
@@ -498,9 +496,7 @@ namespace PELTARO
 			var retToken = new Hashtable();
 			retToken.Add("token", m_sig);
 
-			var ret = JsonConvert.SerializeObject(retToken);
-
-			return ret;
+			return JsonConvert.SerializeObject(retToken);
 		}
 
         private void Instance_OnLoginResult(bool success, string sig)

@@ -133,8 +133,7 @@ namespace PELTARO
 		{
 			var table = new Hashtable();
 			table.Add ("token", m_transtoken);
-			var ret = JsonConvert.SerializeObject (table);
-			return ret;
+			return JsonConvert.SerializeObject (table);
 		}
 
 		/// <summary>

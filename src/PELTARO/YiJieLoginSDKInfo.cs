@@ -109,9 +109,7 @@ namespace PELTARO
 			var retToken = new Hashtable();
 			retToken.Add("token", JsonConvert.SerializeObject(inlyToken));
 			retToken.Add("id", this.userid);
-			var ret = JsonConvert.SerializeObject(retToken);
-
-			return ret;
+			return JsonConvert.SerializeObject(retToken);
 		}
 		// 重置 重登陆
 		public override void ClearSession()
