@@ -37,25 +37,25 @@ namespace PELTARO
 			this.ActiveWallProvider = new List<M_WallProvider>(profile.WallProviders.Keys);
 			// A weight of 0 drops a provider from the active list but leaves it in the tier, where
 			// the pickers skip it.
-			foreach (KeyValuePair<M_VideoProvider, int> keyValuePair in profile.VideoProviders)
+			foreach (KeyValuePair<M_VideoProvider, int> providerWeight in profile.VideoProviders)
 			{
-				if (keyValuePair.Value == 0)
+				if (providerWeight.Value == 0)
 				{
-					this.ActiveVideoProvider.Remove(keyValuePair.Key);
+					this.ActiveVideoProvider.Remove(providerWeight.Key);
 				}
 			}
-			foreach (KeyValuePair<M_InterstitialProvider, int> keyValuePair2 in profile.InterstitialProviders)
+			foreach (KeyValuePair<M_InterstitialProvider, int> providerWeight in profile.InterstitialProviders)
 			{
-				if (keyValuePair2.Value == 0)
+				if (providerWeight.Value == 0)
 				{
-					this.ActiveInsterstitialProvider.Remove(keyValuePair2.Key);
+					this.ActiveInsterstitialProvider.Remove(providerWeight.Key);
 				}
 			}
-			foreach (KeyValuePair<M_WallProvider, int> keyValuePair3 in profile.WallProviders)
+			foreach (KeyValuePair<M_WallProvider, int> providerWeight in profile.WallProviders)
 			{
-				if (keyValuePair3.Value == 0)
+				if (providerWeight.Value == 0)
 				{
-					this.ActiveWallProvider.Remove(keyValuePair3.Key);
+					this.ActiveWallProvider.Remove(providerWeight.Key);
 				}
 			}
 		}
@@ -75,25 +75,25 @@ namespace PELTARO
 			this.ActiveVideoProvider = new List<M_VideoProvider>(profile.VideoProviders.Keys);
 			this.ActiveInsterstitialProvider = new List<M_InterstitialProvider>(profile.InterstitialProviders.Keys);
 			this.ActiveWallProvider = new List<M_WallProvider>(profile.WallProviders.Keys);
-			foreach (KeyValuePair<M_VideoProvider, int> keyValuePair in profile.VideoProviders)
+			foreach (KeyValuePair<M_VideoProvider, int> providerWeight in profile.VideoProviders)
 			{
-				if (keyValuePair.Value == 0)
+				if (providerWeight.Value == 0)
 				{
-					this.ActiveVideoProvider.Remove(keyValuePair.Key);
+					this.ActiveVideoProvider.Remove(providerWeight.Key);
 				}
 			}
-			foreach (KeyValuePair<M_InterstitialProvider, int> keyValuePair2 in profile.InterstitialProviders)
+			foreach (KeyValuePair<M_InterstitialProvider, int> providerWeight in profile.InterstitialProviders)
 			{
-				if (keyValuePair2.Value == 0)
+				if (providerWeight.Value == 0)
 				{
-					this.ActiveInsterstitialProvider.Remove(keyValuePair2.Key);
+					this.ActiveInsterstitialProvider.Remove(providerWeight.Key);
 				}
 			}
-			foreach (KeyValuePair<M_WallProvider, int> keyValuePair3 in profile.WallProviders)
+			foreach (KeyValuePair<M_WallProvider, int> providerWeight in profile.WallProviders)
 			{
-				if (keyValuePair3.Value == 0)
+				if (providerWeight.Value == 0)
 				{
-					this.ActiveWallProvider.Remove(keyValuePair3.Key);
+					this.ActiveWallProvider.Remove(providerWeight.Key);
 				}
 			}
 			return true;
@@ -124,85 +124,82 @@ namespace PELTARO
 			this.mInterstitialPriorityList.Clear();
 			this.mVideoPriorityList.Clear();
 			this.mWallPriorityList.Clear();
-			List<Dictionary<string, int>> list;
-			orderdic.TryGetValue("Interstitial", out list);
-			List<Dictionary<string, int>> list2;
-			orderdic.TryGetValue("Video", out list2);
-			List<Dictionary<string, int>> list3;
-			orderdic.TryGetValue("Wall", out list3);
+			List<Dictionary<string, int>> interstitialTiers;
+			orderdic.TryGetValue("Interstitial", out interstitialTiers);
+			List<Dictionary<string, int>> videoTiers;
+			orderdic.TryGetValue("Video", out videoTiers);
+			List<Dictionary<string, int>> wallTiers;
+			orderdic.TryGetValue("Wall", out wallTiers);
 			this.ActiveInsterstitialProvider = new List<M_InterstitialProvider>();
 			this.ActiveVideoProvider = new List<M_VideoProvider>();
 			this.ActiveWallProvider = new List<M_WallProvider>();
-			if (list != null)
+			if (interstitialTiers != null)
 			{
-				foreach (Dictionary<string, int> dictionary in list)
+				foreach (Dictionary<string, int> namedTier in interstitialTiers)
 				{
-					Dictionary<M_InterstitialProvider, int> dictionary2 = new Dictionary<M_InterstitialProvider, int>();
-					foreach (KeyValuePair<string, int> keyValuePair in dictionary)
+					Dictionary<M_InterstitialProvider, int> tier = new Dictionary<M_InterstitialProvider, int>();
+					foreach (KeyValuePair<string, int> entry in namedTier)
 					{
 						// Enum.IsDefined on a string is case-sensitive, so only exact enum names
 						// pass even though Parse ignores case.
-						if (Enum.IsDefined(typeof(M_InterstitialProvider), keyValuePair.Key))
+						if (Enum.IsDefined(typeof(M_InterstitialProvider), entry.Key))
 						{
-							object obj = Enum.Parse(typeof(M_InterstitialProvider), keyValuePair.Key, true);
+							M_InterstitialProvider provider = (M_InterstitialProvider)Enum.Parse(typeof(M_InterstitialProvider), entry.Key, true);
 							// Only interstitials drop zero weights here; video and wall keep them
 							// in the tier and still list them as active.
-							if (keyValuePair.Value != 0)
+							if (entry.Value != 0)
 							{
-								M_InterstitialProvider item = (M_InterstitialProvider)((int)obj);
-								dictionary2.Add(item, keyValuePair.Value);
-								if (!this.ActiveInsterstitialProvider.Contains(item))
+								tier.Add(provider, entry.Value);
+								if (!this.ActiveInsterstitialProvider.Contains(provider))
 								{
-									this.ActiveInsterstitialProvider.Add(item);
+									this.ActiveInsterstitialProvider.Add(provider);
 								}
 							}
 						}
 					}
 					// A tier whose entries were all skipped is still added; the pickers pass over
 					// empty tiers.
-					this.mInterstitialPriorityList.Add(dictionary2);
+					this.mInterstitialPriorityList.Add(tier);
 				}
 			}
-			if (list2 != null)
+			if (videoTiers != null)
 			{
-				foreach (Dictionary<string, int> dictionary3 in list2)
+				foreach (Dictionary<string, int> namedTier in videoTiers)
 				{
-					Dictionary<M_VideoProvider, int> dictionary4 = new Dictionary<M_VideoProvider, int>();
-					foreach (KeyValuePair<string, int> keyValuePair2 in dictionary3)
+					Dictionary<M_VideoProvider, int> tier = new Dictionary<M_VideoProvider, int>();
+					foreach (KeyValuePair<string, int> entry in namedTier)
 					{
-						if (Enum.IsDefined(typeof(M_VideoProvider), keyValuePair2.Key))
+						if (Enum.IsDefined(typeof(M_VideoProvider), entry.Key))
 						{
-							object obj2 = Enum.Parse(typeof(M_VideoProvider), keyValuePair2.Key, true);
-							M_VideoProvider item2 = (M_VideoProvider)((int)obj2);
-							dictionary4.Add(item2, keyValuePair2.Value);
-							if (!this.ActiveVideoProvider.Contains(item2))
+							M_VideoProvider provider = (M_VideoProvider)Enum.Parse(typeof(M_VideoProvider), entry.Key, true);
+							tier.Add(provider, entry.Value);
+							if (!this.ActiveVideoProvider.Contains(provider))
 							{
-								this.ActiveVideoProvider.Add(item2);
+								this.ActiveVideoProvider.Add(provider);
 							}
 						}
 					}
-					this.mVideoPriorityList.Add(dictionary4);
+					this.mVideoPriorityList.Add(tier);
 				}
 			}
-			if (list3 != null)
+			if (wallTiers != null)
 			{
-				foreach (Dictionary<string, int> dictionary5 in list3)
+				foreach (Dictionary<string, int> namedTier in wallTiers)
 				{
-					Dictionary<M_WallProvider, int> dictionary6 = new Dictionary<M_WallProvider, int>();
-					foreach (KeyValuePair<string, int> keyValuePair3 in dictionary5)
+					Dictionary<M_WallProvider, int> tier = new Dictionary<M_WallProvider, int>();
+					foreach (KeyValuePair<string, int> entry in namedTier)
 					{
-						if (Enum.IsDefined(typeof(M_WallProvider), keyValuePair3.Key))
+						if (Enum.IsDefined(typeof(M_WallProvider), entry.Key))
 						{
-							object obj3 = Enum.Parse(typeof(M_WallProvider), keyValuePair3.Key, true);
-							M_WallProvider item3 = (M_WallProvider)((int)obj3);
-							dictionary6.Add(item3, keyValuePair3.Value);
-							if (!this.ActiveWallProvider.Contains(item3))
+							M_WallProvider provider = (M_WallProvider)Enum.Parse(typeof(M_WallProvider), entry.Key, true);
+							tier.Add(provider, entry.Value);
+							if (!this.ActiveWallProvider.Contains(provider))
 							{
-								this.ActiveWallProvider.Add(item3);
+								this.ActiveWallProvider.Add(provider);
 							}
 						}
 					}
-					this.mWallPriorityList.Add(dictionary6);
+					this.mWallPriorityList.Add(tier);
 				}
 			}
 			return true;
@@ -219,20 +216,20 @@ namespace PELTARO
 		/// </summary>
 		public AdProviderVideo GetPrimeAvaiableVideoProvider(Dictionary<M_VideoProvider, AdProviderVideo> availableProvider)
 		{
-			Dictionary<AdProviderBase, int> dictionary = new Dictionary<AdProviderBase, int>();
-			foreach (Dictionary<M_VideoProvider, int> dictionary2 in this.mVideoPriorityList)
+			Dictionary<AdProviderBase, int> weighted = new Dictionary<AdProviderBase, int>();
+			foreach (Dictionary<M_VideoProvider, int> tier in this.mVideoPriorityList)
 			{
-				dictionary.Clear();
-				foreach (KeyValuePair<M_VideoProvider, int> keyValuePair in dictionary2)
+				weighted.Clear();
+				foreach (KeyValuePair<M_VideoProvider, int> entry in tier)
 				{
-					if (availableProvider.ContainsKey(keyValuePair.Key) && keyValuePair.Value != 0)
+					if (availableProvider.ContainsKey(entry.Key) && entry.Value != 0)
 					{
-						dictionary.Add(availableProvider[keyValuePair.Key], keyValuePair.Value);
+						weighted.Add(availableProvider[entry.Key], entry.Value);
 					}
 				}
-				if (dictionary.Count != 0)
+				if (weighted.Count != 0)
 				{
-					return (AdProviderVideo)((object)this.GetAdProvider(dictionary));
+					return (AdProviderVideo)this.GetAdProvider(weighted);
 				}
 			}
 			// If no tier has an available weighted provider, picks uniformly among all available
@@ -248,20 +245,20 @@ namespace PELTARO
 
 		public AdProviderInterstitial GetPrimeAvailableInterstitialProvider(Dictionary<M_InterstitialProvider, AdProviderInterstitial> availableProvider)
 		{
-			Dictionary<AdProviderBase, int> dictionary = new Dictionary<AdProviderBase, int>();
-			foreach (Dictionary<M_InterstitialProvider, int> dictionary2 in this.mInterstitialPriorityList)
+			Dictionary<AdProviderBase, int> weighted = new Dictionary<AdProviderBase, int>();
+			foreach (Dictionary<M_InterstitialProvider, int> tier in this.mInterstitialPriorityList)
 			{
-				dictionary.Clear();
-				foreach (KeyValuePair<M_InterstitialProvider, int> keyValuePair in dictionary2)
+				weighted.Clear();
+				foreach (KeyValuePair<M_InterstitialProvider, int> entry in tier)
 				{
-					if (availableProvider.ContainsKey(keyValuePair.Key) && keyValuePair.Value != 0)
+					if (availableProvider.ContainsKey(entry.Key) && entry.Value != 0)
 					{
-						dictionary.Add(availableProvider[keyValuePair.Key], keyValuePair.Value);
+						weighted.Add(availableProvider[entry.Key], entry.Value);
 					}
 				}
-				if (dictionary.Count != 0)
+				if (weighted.Count != 0)
 				{
-					return (AdProviderInterstitial)((object)this.GetAdProvider(dictionary));
+					return (AdProviderInterstitial)this.GetAdProvider(weighted);
 				}
 			}
 			if (availableProvider != null && availableProvider.Count > 0)
@@ -274,20 +271,20 @@ namespace PELTARO
 
 		public AdProviderWall GetPrimeAvailableWallProvider(Dictionary<M_WallProvider, AdProviderWall> availableProvider)
 		{
-			Dictionary<AdProviderBase, int> dictionary = new Dictionary<AdProviderBase, int>();
-			foreach (Dictionary<M_WallProvider, int> dictionary2 in this.mWallPriorityList)
+			Dictionary<AdProviderBase, int> weighted = new Dictionary<AdProviderBase, int>();
+			foreach (Dictionary<M_WallProvider, int> tier in this.mWallPriorityList)
 			{
-				dictionary.Clear();
-				foreach (KeyValuePair<M_WallProvider, int> keyValuePair in dictionary2)
+				weighted.Clear();
+				foreach (KeyValuePair<M_WallProvider, int> entry in tier)
 				{
-					if (availableProvider.ContainsKey(keyValuePair.Key) && keyValuePair.Value != 0)
+					if (availableProvider.ContainsKey(entry.Key) && entry.Value != 0)
 					{
-						dictionary.Add(availableProvider[keyValuePair.Key], keyValuePair.Value);
+						weighted.Add(availableProvider[entry.Key], entry.Value);
 					}
 				}
-				if (dictionary.Count != 0)
+				if (weighted.Count != 0)
 				{
-					return (AdProviderWall)((object)this.GetAdProvider(dictionary));
+					return (AdProviderWall)this.GetAdProvider(weighted);
 				}
 			}
 			if (availableProvider != null && availableProvider.Count > 0)
@@ -305,32 +302,32 @@ namespace PELTARO
 		/// </summary>
 		private AdProviderBase GetAdProvider(Dictionary<AdProviderBase, int> prioritySet)
 		{
-			int num = 0;
-			List<int> list = new List<int>();
-			List<AdProviderBase> list2 = new List<AdProviderBase>();
+			int total = 0;
+			List<int> runningTotals = new List<int>();
+			List<AdProviderBase> providers = new List<AdProviderBase>();
 			foreach (AdProviderBase adProviderBase in prioritySet.Keys)
 			{
 				if (prioritySet[adProviderBase] != 0)
 				{
-					num += prioritySet[adProviderBase];
-					list.Add(num);
-					list2.Add(adProviderBase);
+					total += prioritySet[adProviderBase];
+					runningTotals.Add(total);
+					providers.Add(adProviderBase);
 				}
 			}
-			if (num == 0)
+			if (total == 0)
 			{
 				return null;
 			}
 			// Reseeds Unity's shared generator from the low 32 bits of the tick count, which also
 			// changes the sequence every other UnityEngine.Random caller sees.
 			UnityEngine.Random.InitState((int)DateTime.UtcNow.Ticks);
-			// The integer upper bound is exclusive, so the draw runs from 1 to num.
-			int num2 = UnityEngine.Random.Range(1, num + 1);
-			for (int i = 0; i < list.Count; i++)
+			// The integer upper bound is exclusive, so the draw runs from 1 to total.
+			int draw = UnityEngine.Random.Range(1, total + 1);
+			for (int i = 0; i < runningTotals.Count; i++)
 			{
-				if (num2 <= list[i])
+				if (draw <= runningTotals[i])
 				{
-					return list2[i];
+					return providers[i];
 				}
 			}
 			return null;
@@ -339,23 +336,23 @@ namespace PELTARO
 		public void PrintInfo()
 		{
 			string text = string.Empty;
-			foreach (M_VideoProvider m_VideoProvider in this.ActiveVideoProvider)
+			foreach (M_VideoProvider provider in this.ActiveVideoProvider)
 			{
-				text += m_VideoProvider.ToString();
+				text += provider.ToString();
 				text += " | ";
 			}
 			Debug.Log(text);
 			text = string.Empty;
-			foreach (M_InterstitialProvider m_InterstitialProvider in this.ActiveInsterstitialProvider)
+			foreach (M_InterstitialProvider provider in this.ActiveInsterstitialProvider)
 			{
-				text += m_InterstitialProvider.ToString();
+				text += provider.ToString();
 				text += " | ";
 			}
 			Debug.Log(text);
 			text = string.Empty;
-			foreach (M_WallProvider m_WallProvider in this.ActiveWallProvider)
+			foreach (M_WallProvider provider in this.ActiveWallProvider)
 			{
-				text += m_WallProvider.ToString();
+				text += provider.ToString();
 				text += " | ";
 			}
 			Debug.Log(text);
