@@ -60,21 +60,21 @@ namespace PELTARO
 			{
 				this.mStartLoadTime = Time.time;
 				this.State = M_AdLoadState.InProgress;
-				((AdProviderInterstitial)((object)this.AdProvider)).LoadInterstitial(null);
+				((AdProviderInterstitial)this.AdProvider).LoadInterstitial(null);
 				return;
 			}
 			if (this.ProviderEnum is M_VideoProvider)
 			{
 				this.mStartLoadTime = Time.time;
 				this.State = M_AdLoadState.InProgress;
-				((AdProviderVideo)((object)this.AdProvider)).LoadVideo(null);
+				((AdProviderVideo)this.AdProvider).LoadVideo(null);
 				return;
 			}
 			if (this.ProviderEnum is M_WallProvider)
 			{
 				this.mStartLoadTime = Time.time;
 				this.State = M_AdLoadState.InProgress;
-				((AdProviderWall)((object)this.AdProvider)).LoadWall();
+				((AdProviderWall)this.AdProvider).LoadWall();
 				return;
 			}
 		}
@@ -97,7 +97,7 @@ namespace PELTARO
 			if (this.State == M_AdLoadState.InProgress)
 			{
 				// 60 seconds after the load started, an unanswered load counts as a failure.
-				if (Time.time - this.mStartLoadTime > 60f)
+				if (Time.time - this.mStartLoadTime > LOAD_TIMEOUT)
 				{
 					this.mCompleteTime = Time.time;
 					this.State = M_AdLoadState.Failed;
@@ -109,12 +109,12 @@ namespace PELTARO
 			{
 				// Reaching six failures only resets the counter; the next frame goes back to
 				// retrying every 10 seconds.
-				if (this.mLoadFailedCount > 5)
+				if (this.mLoadFailedCount > LOAD_MAXCOUNT)
 				{
 					this.mLoadFailedCount = 0;
 					return;
 				}
-				if (Time.time - this.mCompleteTime > 10f)
+				if (Time.time - this.mCompleteTime > LOAD_RETRY_INTERVAL)
 				{
 					this.Load();
 				}
@@ -161,24 +161,24 @@ namespace PELTARO
 		public static T GetProvider(TENUM ptype)
 		{
 			Assembly assembly = Assembly.GetAssembly(typeof(T));
-			T t = (T)((object)null);
+			T provider = null;
 			// Resolves "PELTARO.<mapped name>Provider" in T's assembly; the result is null if the
 			// type is missing or is not a T.
 			Type type = assembly.GetType("PELTARO." + AdSDKInfo.MapEnum(ptype.ToString()) + "Provider");
 			if (type != null)
 			{
-				t = (Activator.CreateInstance(type) as T);
+				provider = (Activator.CreateInstance(type) as T);
 			}
 			else
 			{
-				t = (T)((object)null);
+				provider = null;
 			}
-			if (t != null)
+			if (provider != null)
 			{
-				t.Init();
-				return t;
+				provider.Init();
+				return provider;
 			}
-			return t;
+			return provider;
 		}
 
 		private const int LOAD_TIMEOUT = 60;
