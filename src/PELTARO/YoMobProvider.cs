@@ -96,7 +96,7 @@ namespace PELTARO
 
 		public void ShowVideo(string placement = null)
 		{
-			string placement2 = this.getPlacement(placement, true);
+			string videoPlacement = this.getPlacement(placement, true);
 		}
 
 		private string getPlacement(string placement, bool isvideo)
